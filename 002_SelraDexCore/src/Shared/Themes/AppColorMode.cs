@@ -1,0 +1,12 @@
+namespace SelraDex.Core.Shared.Themes
+{
+    /// <summary>
+    /// Colour theme selected through ICore.SelectMode.
+    /// </summary>
+    public enum AppColorMode
+    { 
+        DarkMode,
+        LightMode
+    }
+    
+}

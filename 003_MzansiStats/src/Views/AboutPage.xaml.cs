@@ -1,0 +1,24 @@
+using System;
+using Xamarin.Forms;
+
+namespace MzansiStats.Views
+{
+    public partial class AboutPage : ContentPage
+    {
+        public AboutPage()
+        {
+            // Must run first, since it builds the XAML controls and wires the download button's
+            // Clicked handler.
+            InitializeComponent();
+        }
+
+        void DownladDataBttn_Clicked(object sender, EventArgs e)
+        {
+            // The download is started and not awaited, so the page does not wait for it or see its
+            // errors.
+            MzansiStats.Core.Server.CovidData.Download("https://raw.githubusercontent.com/dsfsi/covid19za/master/data/covid19za_provincial_cumulative_timeline_confirmed.csv");
+          
+        }
+        
+    }
+}
