@@ -46,7 +46,7 @@ namespace MzansiStats
             {
                 CrossCore.Current.TrackEvent("Chose Remove Ads");
                 // Navigates to the About page when the user chose to remove ads.
-                await Shell.Current.GoToAsync("About");
+                await Shell.Current.GoToAsync("//About");
             }
         }
 

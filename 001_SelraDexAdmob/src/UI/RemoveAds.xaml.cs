@@ -101,7 +101,7 @@ namespace SelraDex.Admob.UI
             IAP.PurchasedStatus status = await IAP.Purchases.Purchase(AdController.AllAdsStorePurchaseCode);
             // Any status other than purchased leaves the panel and setting unchanged and shows no
             // message.
-            if (status == IAP.PurchasedStatus.purchased)
+            if (status == IAP.PurchasedStatus.Purchased)
             {
                 AllAdsPanel.IsVisible = false;
                 SelraDex.Admob.Settings.AppSettings.AllAdsPurchased = true;
@@ -116,7 +116,7 @@ namespace SelraDex.Admob.UI
         private async void RmveFullScreenButton_Clicked(object sender, EventArgs e)
         {
             IAP.PurchasedStatus status = await IAP.Purchases.Purchase(AdController.FullscreenAdsStorePurchaseCode);
-            if (status == IAP.PurchasedStatus.purchased)
+            if (status == IAP.PurchasedStatus.Purchased)
             {
                 FullscreenPanel.IsVisible = false;
                 SelraDex.Admob.Settings.AppSettings.FullScreenAdsPurchased = true;

@@ -2,6 +2,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SelraDex.Core.Shared.Themes
 {
@@ -41,8 +42,8 @@ namespace SelraDex.Core.Shared.Themes
                 SelectLightTheme();
 
             // The shared dictionary is added after the mode dictionary.
-            if (Application.Current.Resources.MergedDictionaries.Contains(new CommonTheme()))
-                Application.Current.Resources.MergedDictionaries.Remove(new CommonTheme());
+            if (Application.Current.Resources.MergedDictionaries.Any(d => d is CommonTheme))
+                Application.Current.Resources.MergedDictionaries.Remove(Application.Current.Resources.MergedDictionaries.First(d => d is CommonTheme));
             Application.Current.Resources.MergedDictionaries.Add(new CommonTheme());
         }
 
@@ -99,10 +100,10 @@ namespace SelraDex.Core.Shared.Themes
         private static void SelectTheme(string _themeName)
         {
             // Removes at most one existing theme dictionary before adding the new one.
-            if (Application.Current.Resources.MergedDictionaries.Contains(new DarkTheme()))
-                Application.Current.Resources.MergedDictionaries.Remove(new DarkTheme());
-            else if (Application.Current.Resources.MergedDictionaries.Contains(new LightTheme()))
-                Application.Current.Resources.MergedDictionaries.Remove(new LightTheme());
+            if (Application.Current.Resources.MergedDictionaries.Any(d => d is DarkTheme))
+                Application.Current.Resources.MergedDictionaries.Remove(Application.Current.Resources.MergedDictionaries.First(d => d is DarkTheme));
+            else if (Application.Current.Resources.MergedDictionaries.Any(d => d is LightTheme))
+                Application.Current.Resources.MergedDictionaries.Remove(Application.Current.Resources.MergedDictionaries.First(d => d is LightTheme));
 
             // A name containing neither "Dark" nor "Light" adds no dictionary and leaves the
             // colours unchanged.

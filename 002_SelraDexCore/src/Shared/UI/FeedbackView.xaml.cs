@@ -3,9 +3,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using SelraDex.Core.Shared.Server;
-using SelraDex.Core.Model.App;
 using SelraDex.Core.Shared.Helper;
-using SelraDex.Core.Shared.Extensions;
 using System.Runtime.CompilerServices;
 using Device = SelraDex.Core.Shared.Utility.Device;
 

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using MzansiStats.Helper;
 using MzansiStats.Models;
+using SelraDex.Core.Shared.Helper;
+using SelraDex.Core.Shared.IAP;
 using Plugin.InAppBilling;
 using Xamarin.Essentials;
 

@@ -1,6 +1,7 @@
 using System.Data;
 using Xamarin.Essentials;
 using MzansiStats.Helper;
+using SelraDex.Core.Shared.Helper;
 
 namespace MzansiStats.Core.LocalStorage
 {

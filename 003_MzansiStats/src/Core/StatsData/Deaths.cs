@@ -54,7 +54,7 @@ namespace MzansiStats.Core.StatsData
             }
             else
             {
-                MzansiStats.Helper.UserDiologs.ToastNotification("Cannot download the latest death rates because you are not connected to the internet", new TimeSpan(0, 0, 2));
+                SelraDex.Core.Shared.Helper.UserDiologs.ToastNotification("Cannot download the latest death rates because you are not connected to the internet", new TimeSpan(0, 0, 2));
                 return Task.FromResult(false);
             }
         }
@@ -116,9 +116,9 @@ namespace MzansiStats.Core.StatsData
             List<string> values = dt.AsEnumerable().Select(r => r.Field<string>(province)).ToList();
             List<string> dateTimes = dt.AsEnumerable().Select(r => r.Field<string>("date")).ToList();
 
-            // The lookup key is day, month and year joined with no separators or padding, for
-            // example 5, 6 and 2020 give "562020".
-            int index = dateTimes.FindIndex(x => x == string.Format("{0}{1}{2}", day, month, year));
+            // The lookup key is the date column's dd-MM-yyyy form, for example 5, 6 and 2020 give
+            // "05-06-2020".
+            int index = dateTimes.FindIndex(x => x == string.Format("{0:00}-{1:00}-{2}", day, month, year));
             if (index == -1) { return -1; }
 
 
@@ -142,7 +142,7 @@ namespace MzansiStats.Core.StatsData
             while (prevValue == 0)
             {
                 prevDate = prevDate.Subtract(new TimeSpan(1, 0, 0, 0));
-                int prevIndex = dateTimes.FindIndex(x => x == string.Format("{0}{1}{2}", prevDate.Day, prevDate.Month, prevDate.Year));
+                int prevIndex = dateTimes.FindIndex(x => x == string.Format("{0:00}-{1:00}-{2}", prevDate.Day, prevDate.Month, prevDate.Year));
 
                 try
                 {

@@ -48,7 +48,7 @@ namespace MzansiStats.Core.StatsData
             }
             else
             {
-                MzansiStats.Helper.UserDiologs.ToastNotification("Cannot download the latest cases because you are not connected to the internet", new TimeSpan(0, 0, 2));
+                SelraDex.Core.Shared.Helper.UserDiologs.ToastNotification("Cannot download the latest cases because you are not connected to the internet", new TimeSpan(0, 0, 2));
                 return Task.FromResult(false);
             }
         }
@@ -104,8 +104,8 @@ namespace MzansiStats.Core.StatsData
             List<string> values = dt.AsEnumerable().Select(r => r.Field<string>(province)).ToList();
             List<string> dateTimes = dt.AsEnumerable().Select(r => r.Field<string>("date")).ToList();
 
-            // The key joins day, month and year unpadded, for example "562020" for 5 June 2020.
-            int index = dateTimes.FindIndex(x => x == string.Format("{0}{1}{2}", day, month, year));
+            // The key is the date column's dd-MM-yyyy form, for example "05-06-2020" for 5 June 2020.
+            int index = dateTimes.FindIndex(x => x == string.Format("{0:00}-{1:00}-{2}", day, month, year));
             if (index == -1) { return -1; }
 
 
@@ -127,7 +127,7 @@ namespace MzansiStats.Core.StatsData
             while (prevValue == 0)
             {
                 prevDate = prevDate.Subtract(new TimeSpan(1, 0, 0, 0));
-                int prevIndex = dateTimes.FindIndex(x => x == string.Format("{0}{1}{2}", prevDate.Day, prevDate.Month, prevDate.Year));
+                int prevIndex = dateTimes.FindIndex(x => x == string.Format("{0:00}-{1:00}-{2}", prevDate.Day, prevDate.Month, prevDate.Year));
 
                 try
                 {

@@ -10,7 +10,6 @@ using Xamarin.Forms.Shapes;
 
 using SelraDex.Admob;
 using SelraDex.Core;
-using SelraDex.Core.Shared.Models;
 using SelraDex.Core.Shared.Utility;
 using Device = SelraDex.Core.Shared.Utility.Device;
 
@@ -98,12 +97,12 @@ namespace MzansiStats.Views.Pages
         {
             if (e.Value)
             {
-                CrossCore.Current.SelectMode(SelraDex.Core.Shared.Themes.AppColorMode.Dark);
+                CrossCore.Current.SelectMode(SelraDex.Core.Shared.Themes.AppColorMode.DarkMode);
 
                 return;
             }
 
-            CrossCore.Current.SelectMode(SelraDex.Core.Shared.Themes.AppColorMode.Light);
+            CrossCore.Current.SelectMode(SelraDex.Core.Shared.Themes.AppColorMode.LightMode);
         }
 
         private void datasourcelink_Tapped(object sender, EventArgs e)

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SelraDex.Admob;
 using SelraDex.Core;
+using SelraDex.Core.Shared.Helper;
 using CasesData = MzansiStats.Core.StatsData.Cases;
 
 namespace MzansiStats.Views.Pages

@@ -9,6 +9,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SelraDex.Admob;
 using SelraDex.Core;
+using SelraDex.Core.Shared.Helper;
+using StatsData = MzansiStats.Core.StatsData;
 
 namespace MzansiStats.Views.Pages
 {

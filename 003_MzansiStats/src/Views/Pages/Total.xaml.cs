@@ -9,6 +9,8 @@ using MenuItem = Xamarin.Forms.MenuItem;
 using MzansiStats.Helper;
 using SelraDex.Core;
 using MzansiStats.Core;
+using SelraDex.Core.Shared.Helper;
+using StatsData = MzansiStats.Core.StatsData;
 
 namespace MzansiStats.Views.Pages
 {

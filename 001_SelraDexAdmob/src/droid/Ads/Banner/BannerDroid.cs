@@ -10,6 +10,7 @@ using Xamarin.Forms.Platform.Android;
 using SelraDex.Admob.droid.Ads.Banner;
 using SelraDex.Admob.UI;
 
+[assembly: ExportRenderer(typeof(BannerAd), typeof(SelraDex.Admob.droid.Ads.Banner.BannerDroid))]
 namespace SelraDex.Admob.droid.Ads.Banner
 {
     /// <summary>

@@ -21,6 +21,7 @@ using Color = Xamarin.Forms.Color;
 using Android.Gms.Ads;
 using Android.Util;
 
+[assembly: ExportRenderer(typeof(VelronixNativeAd), typeof(SelraDex.Admob.droid.Ads.Native.VelronixNativeDroid))]
 namespace SelraDex.Admob.droid.Ads.Native
 {
     /// <summary>

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace MzansiStats
+{
+    public partial class AppShell : Shell
+    {
+        public AppShell()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MzansiStats.Services
+{
+    public class MockDataStore
+    {
+    }
+}

@@ -1,0 +1,110 @@
+// Stand-in for Syncfusion.SfChart.XForms axes (ChartAxis, DateTimeAxis, NumericalAxis, ChartAxisTitle): settings only, nothing is drawn.
+using Xamarin.Forms;
+
+namespace Syncfusion.SfChart.XForms
+{
+    public enum DateTimeIntervalType
+    {
+        Auto,
+        Milliseconds,
+        Seconds,
+        Minutes,
+        Hours,
+        Days,
+        Months,
+        Years
+    }
+
+    public enum DateTimeRangePadding
+    {
+        Auto,
+        None,
+        Round,
+        RoundStart,
+        RoundEnd,
+        Additional
+    }
+
+    public class ChartAxisTitle : Element
+    {
+        public static readonly BindableProperty TextProperty =
+            BindableProperty.Create(nameof(Text), typeof(string), typeof(ChartAxisTitle), string.Empty);
+
+        public static readonly BindableProperty TextColorProperty =
+            BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(ChartAxisTitle), Color.Default);
+
+        public string Text
+        {
+            get => (string)GetValue(TextProperty);
+            set => SetValue(TextProperty, value);
+        }
+
+        public Color TextColor
+        {
+            get => (Color)GetValue(TextColorProperty);
+            set => SetValue(TextColorProperty, value);
+        }
+    }
+
+    public abstract class ChartAxis : Element
+    {
+        public static readonly BindableProperty TitleProperty =
+            BindableProperty.Create(nameof(Title), typeof(ChartAxisTitle), typeof(ChartAxis), null, propertyChanged: OnTitleChanged);
+
+        public ChartAxisTitle Title
+        {
+            get => (ChartAxisTitle)GetValue(TitleProperty);
+            set => SetValue(TitleProperty, value);
+        }
+
+        /// <summary>
+        /// The title is parented to the axis so its DynamicResource colours resolve.
+        /// </summary>
+        static void OnTitleChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ChartAxis axis = (ChartAxis)bindable;
+            if (oldValue is ChartAxisTitle oldTitle && oldTitle.Parent == axis)
+            {
+                oldTitle.Parent = null;
+            }
+            if (newValue is ChartAxisTitle newTitle)
+            {
+                newTitle.Parent = axis;
+            }
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            if (Title != null)
+            {
+                SetInheritedBindingContext(Title, BindingContext);
+            }
+        }
+    }
+
+    public class DateTimeAxis : ChartAxis
+    {
+        public static readonly BindableProperty IntervalTypeProperty =
+            BindableProperty.Create(nameof(IntervalType), typeof(DateTimeIntervalType), typeof(DateTimeAxis), DateTimeIntervalType.Auto);
+
+        public static readonly BindableProperty RangePaddingProperty =
+            BindableProperty.Create(nameof(RangePadding), typeof(DateTimeRangePadding), typeof(DateTimeAxis), DateTimeRangePadding.Auto);
+
+        public DateTimeIntervalType IntervalType
+        {
+            get => (DateTimeIntervalType)GetValue(IntervalTypeProperty);
+            set => SetValue(IntervalTypeProperty, value);
+        }
+
+        public DateTimeRangePadding RangePadding
+        {
+            get => (DateTimeRangePadding)GetValue(RangePaddingProperty);
+            set => SetValue(RangePaddingProperty, value);
+        }
+    }
+
+    public class NumericalAxis : ChartAxis
+    {
+    }
+}

@@ -1,0 +1,148 @@
+// Stand-in for Syncfusion.SfChart.XForms.SfChart: holds the title, axes and series the XAML sets and draws nothing.
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using Xamarin.Forms;
+
+namespace Syncfusion.SfChart.XForms
+{
+    public class SfChart : View
+    {
+        public static readonly BindableProperty AreaBackgroundColorProperty =
+            BindableProperty.Create(nameof(AreaBackgroundColor), typeof(Color), typeof(SfChart), Color.Default);
+
+        public static readonly BindableProperty TitleProperty =
+            BindableProperty.Create(nameof(Title), typeof(ChartTitle), typeof(SfChart), null, propertyChanged: OnPartChanged);
+
+        public static readonly BindableProperty PrimaryAxisProperty =
+            BindableProperty.Create(nameof(PrimaryAxis), typeof(ChartAxis), typeof(SfChart), null, propertyChanged: OnPartChanged);
+
+        public static readonly BindableProperty SecondaryAxisProperty =
+            BindableProperty.Create(nameof(SecondaryAxis), typeof(ChartAxis), typeof(SfChart), null, propertyChanged: OnPartChanged);
+
+        public static readonly BindableProperty SeriesProperty =
+            BindableProperty.Create(nameof(Series), typeof(ChartSeriesCollection), typeof(SfChart), null, propertyChanged: OnSeriesChanged);
+
+        public SfChart()
+        {
+            Series = new ChartSeriesCollection();
+        }
+
+        public Color AreaBackgroundColor
+        {
+            get => (Color)GetValue(AreaBackgroundColorProperty);
+            set => SetValue(AreaBackgroundColorProperty, value);
+        }
+
+        public ChartTitle Title
+        {
+            get => (ChartTitle)GetValue(TitleProperty);
+            set => SetValue(TitleProperty, value);
+        }
+
+        public ChartAxis PrimaryAxis
+        {
+            get => (ChartAxis)GetValue(PrimaryAxisProperty);
+            set => SetValue(PrimaryAxisProperty, value);
+        }
+
+        public ChartAxis SecondaryAxis
+        {
+            get => (ChartAxis)GetValue(SecondaryAxisProperty);
+            set => SetValue(SecondaryAxisProperty, value);
+        }
+
+        public ChartSeriesCollection Series
+        {
+            get => (ChartSeriesCollection)GetValue(SeriesProperty);
+            set => SetValue(SeriesProperty, value);
+        }
+
+        /// <summary>
+        /// The parts are parented to the chart so their DynamicResource values resolve from the
+        /// page and application resources and their binding context follows the chart's.
+        /// </summary>
+        static void OnPartChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            SfChart chart = (SfChart)bindable;
+            if (oldValue is Element oldPart && oldPart.Parent == chart)
+            {
+                oldPart.Parent = null;
+            }
+            if (newValue is Element newPart)
+            {
+                newPart.Parent = chart;
+            }
+        }
+
+        static void OnSeriesChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            SfChart chart = (SfChart)bindable;
+            if (oldValue is ChartSeriesCollection oldSeries)
+            {
+                oldSeries.CollectionChanged -= chart.OnSeriesCollectionChanged;
+                foreach (ChartSeries series in oldSeries)
+                {
+                    series.Parent = null;
+                }
+            }
+            if (newValue is ChartSeriesCollection newSeries)
+            {
+                newSeries.CollectionChanged += chart.OnSeriesCollectionChanged;
+                foreach (ChartSeries series in newSeries)
+                {
+                    series.Parent = chart;
+                }
+            }
+        }
+
+        void OnSeriesCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.OldItems != null)
+            {
+                foreach (ChartSeries series in e.OldItems)
+                {
+                    series.Parent = null;
+                }
+            }
+            if (e.NewItems != null)
+            {
+                foreach (ChartSeries series in e.NewItems)
+                {
+                    series.Parent = this;
+                }
+            }
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            foreach (Element part in Parts())
+            {
+                SetInheritedBindingContext(part, BindingContext);
+            }
+        }
+
+        IEnumerable<Element> Parts()
+        {
+            if (Title != null)
+            {
+                yield return Title;
+            }
+            if (PrimaryAxis != null)
+            {
+                yield return PrimaryAxis;
+            }
+            if (SecondaryAxis != null)
+            {
+                yield return SecondaryAxis;
+            }
+            if (Series != null)
+            {
+                foreach (ChartSeries series in Series)
+                {
+                    yield return series;
+                }
+            }
+        }
+    }
+}
