@@ -67,14 +67,25 @@ namespace AndroidHost
         static Android.App.Activity Launch()
         {
             var type = Directory.GetFiles(AppContext.BaseDirectory, "*.dll")
-                .Select(f => Assembly.Load(AssemblyName.GetAssemblyName(f)))
-                .SelectMany(a => a.GetTypes())
+                .SelectMany(Types)
                 .First(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
             var activity = (Android.App.Activity)Activator.CreateInstance(type);
             activity.PerformCreate(null);
             activity.PerformStart();
             activity.PerformResume();
             return activity;
+        }
+
+        static Type[] Types(string file)
+        {
+            try
+            {
+                return Assembly.Load(AssemblyName.GetAssemblyName(file)).GetTypes();
+            }
+            catch (Exception)
+            {
+                return Type.EmptyTypes;
+            }
         }
 
         /// <summary>The device's network: covid19za requests go to COVID19ZA_DATA, a folder or an http URL.</summary>
