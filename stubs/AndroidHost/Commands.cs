@@ -25,7 +25,7 @@ namespace AndroidHost
             {
                 case "show": Show(); break;
                 case "go": Shell.Current.GoToAsync(parts[1]); break;
-                case "tap": Tap(parts[1]); break;
+                case "tap": Tap(line.Substring(4).Trim()); break;
                 case "type": Find<Entry>(parts[1]).Text = parts.Length > 2 ? parts[2] : ""; break;
                 case "sleep": activity.PerformPause(); break;
                 case "resume": activity.PerformResume(); break;
@@ -107,9 +107,10 @@ namespace AndroidHost
             return found as T ?? throw new ArgumentException($"no {typeof(T).Name} named {name} on this page");
         }
 
+        /// <summary>Taps the element with that x:Name, or else the button showing that text.</summary>
         static void Tap(string name)
         {
-            var target = Find<Element>(name);
+            var target = Platform.Descendants(Platform.ShownPage).OfType<Button>().FirstOrDefault(b => b.Text == name && b.StyleId == null) as Element ?? Find<Element>(name);
             var view = target;
             while (view != null && !(view is View)) view = view.Parent;
             if (!Visible(target) || view == null)
