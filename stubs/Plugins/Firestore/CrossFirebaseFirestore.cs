@@ -142,7 +142,11 @@ namespace Plugin.Firebase.Firestore
 
         public Task DeleteDocumentAsync()
         {
-            FirestoreFile.Write(root => FirestoreFile.Collection(root, collection).Remove(Id));
+            // Deleting a document that does not exist succeeds and changes nothing, as in Firestore.
+            if (FirestoreFile.Read(root => root[collection]?[Id] != null))
+            {
+                FirestoreFile.Write(root => FirestoreFile.Collection(root, collection).Remove(Id));
+            }
             return Task.CompletedTask;
         }
 
