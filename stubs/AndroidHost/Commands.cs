@@ -24,7 +24,7 @@ namespace AndroidHost
             switch (parts[0])
             {
                 case "show": Show(); break;
-                case "go": Shell.Current.GoToAsync(parts[1]); break;
+                case "go": Go(parts[1]); break;
                 case "tap": Tap(line.Substring(4).Trim()); break;
                 case "type": Find<Entry>(parts[1]).Text = parts.Length > 2 ? parts[2] : ""; break;
                 case "sleep": activity.PerformPause(); break;
@@ -34,6 +34,13 @@ namespace AndroidHost
                 case "online": Connectivity.NetworkAccess = NetworkAccess.Internet; break;
                 default: Console.WriteLine($"unknown command: {parts[0]}"); break;
             }
+        }
+
+        static void Go(string route)
+        {
+            var navigation = Shell.Current.GoToAsync(route);
+            MainLooper.RunPending();
+            if (navigation.IsFaulted) Console.WriteLine($"go: {navigation.Exception.InnerException.Message}");
         }
 
         static void Rotate()
