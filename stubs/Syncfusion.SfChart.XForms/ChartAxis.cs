@@ -49,28 +49,12 @@ namespace Syncfusion.SfChart.XForms
     public abstract class ChartAxis : Element
     {
         public static readonly BindableProperty TitleProperty =
-            BindableProperty.Create(nameof(Title), typeof(ChartAxisTitle), typeof(ChartAxis), null, propertyChanged: OnTitleChanged);
+            BindableProperty.Create(nameof(Title), typeof(ChartAxisTitle), typeof(ChartAxis), null, propertyChanged: SfChart.OnPartChanged);
 
         public ChartAxisTitle Title
         {
             get => (ChartAxisTitle)GetValue(TitleProperty);
             set => SetValue(TitleProperty, value);
-        }
-
-        /// <summary>
-        /// The title is parented to the axis so its DynamicResource colours resolve.
-        /// </summary>
-        static void OnTitleChanged(BindableObject bindable, object oldValue, object newValue)
-        {
-            ChartAxis axis = (ChartAxis)bindable;
-            if (oldValue is ChartAxisTitle oldTitle && oldTitle.Parent == axis)
-            {
-                oldTitle.Parent = null;
-            }
-            if (newValue is ChartAxisTitle newTitle)
-            {
-                newTitle.Parent = axis;
-            }
         }
 
         protected override void OnBindingContextChanged()

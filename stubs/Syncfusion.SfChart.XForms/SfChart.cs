@@ -58,19 +58,18 @@ namespace Syncfusion.SfChart.XForms
         }
 
         /// <summary>
-        /// The parts are parented to the chart so their DynamicResource values resolve from the
-        /// page and application resources and their binding context follows the chart's.
+        /// A part (title, axis, axis title, series) is parented to its owner so its DynamicResource
+        /// values resolve from the page and application resources.
         /// </summary>
-        static void OnPartChanged(BindableObject bindable, object oldValue, object newValue)
+        internal static void OnPartChanged(BindableObject owner, object oldValue, object newValue)
         {
-            SfChart chart = (SfChart)bindable;
-            if (oldValue is Element oldPart && oldPart.Parent == chart)
+            if (oldValue is Element oldPart && oldPart.Parent == owner)
             {
                 oldPart.Parent = null;
             }
             if (newValue is Element newPart)
             {
-                newPart.Parent = chart;
+                newPart.Parent = (Element)owner;
             }
         }
 
@@ -82,7 +81,7 @@ namespace Syncfusion.SfChart.XForms
                 oldSeries.CollectionChanged -= chart.OnSeriesCollectionChanged;
                 foreach (ChartSeries series in oldSeries)
                 {
-                    series.Parent = null;
+                    OnPartChanged(chart, series, null);
                 }
             }
             if (newValue is ChartSeriesCollection newSeries)
@@ -90,26 +89,20 @@ namespace Syncfusion.SfChart.XForms
                 newSeries.CollectionChanged += chart.OnSeriesCollectionChanged;
                 foreach (ChartSeries series in newSeries)
                 {
-                    series.Parent = chart;
+                    OnPartChanged(chart, null, series);
                 }
             }
         }
 
         void OnSeriesCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.OldItems != null)
+            foreach (ChartSeries series in e.OldItems ?? new ChartSeries[0])
             {
-                foreach (ChartSeries series in e.OldItems)
-                {
-                    series.Parent = null;
-                }
+                OnPartChanged(this, series, null);
             }
-            if (e.NewItems != null)
+            foreach (ChartSeries series in e.NewItems ?? new ChartSeries[0])
             {
-                foreach (ChartSeries series in e.NewItems)
-                {
-                    series.Parent = this;
-                }
+                OnPartChanged(this, null, series);
             }
         }
 

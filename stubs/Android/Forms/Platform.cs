@@ -47,9 +47,12 @@ namespace Xamarin.Forms.Platform.Android
             old?.SendDisappearing();
             if (page == null) return;
             AttachRenderers(page);
-            page.DescendantAdded += (s, e) => AttachRenderers(e.Element);
+            page.DescendantAdded -= OnDescendantAdded;
+            page.DescendantAdded += OnDescendantAdded;
             page.SendAppearing();
         }
+
+        static void OnDescendantAdded(object sender, ElementEventArgs e) => AttachRenderers(e.Element);
 
         static Page CurrentPage(Page page)
         {
