@@ -7,22 +7,13 @@ namespace Syncfusion.SfChart.XForms
     {
         Auto,
         Milliseconds,
-        Seconds,
-        Minutes,
-        Hours,
-        Days,
-        Months,
         Years
     }
 
     public enum DateTimeRangePadding
     {
         Auto,
-        None,
-        Round,
-        RoundStart,
-        RoundEnd,
-        Additional
+        RoundEnd
     }
 
     public class ChartAxisTitle : Element
@@ -55,15 +46,6 @@ namespace Syncfusion.SfChart.XForms
         {
             get => (ChartAxisTitle)GetValue(TitleProperty);
             set => SetValue(TitleProperty, value);
-        }
-
-        protected override void OnBindingContextChanged()
-        {
-            base.OnBindingContextChanged();
-            if (Title != null)
-            {
-                SetInheritedBindingContext(Title, BindingContext);
-            }
         }
     }
 

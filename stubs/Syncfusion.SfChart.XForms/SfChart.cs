@@ -1,5 +1,4 @@
 // Stand-in for Syncfusion.SfChart.XForms.SfChart: holds the title, axes and series the XAML sets and draws nothing.
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using Xamarin.Forms;
 
@@ -103,38 +102,6 @@ namespace Syncfusion.SfChart.XForms
             foreach (ChartSeries series in e.NewItems ?? new ChartSeries[0])
             {
                 OnPartChanged(this, null, series);
-            }
-        }
-
-        protected override void OnBindingContextChanged()
-        {
-            base.OnBindingContextChanged();
-            foreach (Element part in Parts())
-            {
-                SetInheritedBindingContext(part, BindingContext);
-            }
-        }
-
-        IEnumerable<Element> Parts()
-        {
-            if (Title != null)
-            {
-                yield return Title;
-            }
-            if (PrimaryAxis != null)
-            {
-                yield return PrimaryAxis;
-            }
-            if (SecondaryAxis != null)
-            {
-                yield return SecondaryAxis;
-            }
-            if (Series != null)
-            {
-                foreach (ChartSeries series in Series)
-                {
-                    yield return series;
-                }
             }
         }
     }

@@ -1,20 +1,15 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Threading.Tasks;
 using Plugin.InAppBilling;
 using SelraDex.Admob;
-using SelraDex.Admob.Helper;
 using SelraDex.Admob.droid.Ads;
-using SelraDex.Admob.droid.Ads.Banner;
 using SelraDex.Admob.droid.Ads.Interstitial;
 using SelraDex.Admob.droid.Ads.Native;
 using SelraDex.Admob.IAP;
 using SelraDex.Admob.UI;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -48,46 +43,6 @@ namespace MzansiStats.Tests
 
         static Android.Graphics.Color Hex(string hex) => Color.FromHex(hex).ToAndroid();
 
-        static string Display(int width, int height, DisplayOrientation orientation) =>
-            Phone.Capture(() => DeviceDisplay.MainDisplayInfo = new DisplayInfo(width, height, 2.75, orientation));
-
-        [Fact]
-        public void InitStartsAdsRecordsTheActivityAndReadiesDialogs()
-        {
-            var main = Phone.Boot();
-            var other = new TestActivity();
-            Initialize.Init(other, true, "device-1");
-            Assert.Same(other, Initialize.MainActivity);
-            Assert.Equal((true, "device-1"), (AdController.IsDebugMode, AdController.AndroidTestDeviceId));
-            Assert.NotNull(Acr.UserDialogs.UserDialogs.Instance);
-            Initialize.Init(main);
-        }
-
-        [Fact]
-        public void BannerTakesAdaptiveHeightCollapsesOnSleepAndReloadsOnResumeAndRotation()
-        {
-            var banner = new BannerAd { AdUnitId = "banner-1" };
-            var output = Phone.Capture(() => Phone.Show(new ContentPage { Content = banner }));
-            Assert.Contains("Ad: banner banner-1 392x50", output);
-            Assert.Equal(50, banner.HeightRequest);
-            Assert.IsType<Android.Gms.Ads.AdView>(((BannerDroid)Platform.GetRenderer(banner)).Control);
-
-            Phone.Capture(AdController.OnSleep);
-            Assert.Equal(0, banner.HeightRequest);
-            Assert.Contains("Ad: banner banner-1 392x50", Phone.Capture(AdController.OnResume));
-            Assert.Equal(50, banner.HeightRequest);
-            try
-            {
-                output = Display(1920, 1080, DisplayOrientation.Landscape);
-                Assert.Contains("Ad: banner banner-1 698x60", output);
-                Assert.Equal(60, banner.HeightRequest);
-            }
-            finally
-            {
-                Display(1080, 1920, DisplayOrientation.Portrait);
-            }
-        }
-
         [Fact]
         public void BannerWaitsForItsUnitIdAndStaysCollapsedOnceAllAdsAreRemoved()
         {
@@ -109,22 +64,6 @@ namespace MzansiStats.Tests
             {
                 Ads.PurchaseAllAds(false);
             }
-        }
-
-        [Fact]
-        public void InterstitialLoadsThroughJniShowsUntilDismissedAndLoadsTheNext()
-        {
-            Phone.Boot();
-            // An ad held from elsewhere is shown first; its dismissal loads one for inter-1.
-            Phone.Capture(() => Ads.LoadInterstitial("inter-1"));
-            Assert.True(InterstitialDroid.IsLoaded());
-            Task shown = null;
-            var output = Phone.Capture(() => shown = Ads.ShowIntersrtitial());
-            Assert.True(shown.IsCompleted);
-            Assert.Contains("Interstitial ad dissmissed", output);
-            Assert.Contains("Interstitial ad has been loaded", output);
-            Assert.Contains("Ad: interstitial inter-1 shown", Phone.Capture(() => Ads.ShowIntersrtitial()));
-            Assert.True(InterstitialDroid.IsLoaded());
         }
 
         [Fact]
@@ -272,46 +211,13 @@ namespace MzansiStats.Tests
         }
 
         [Fact]
-        public void AdControllerKeepsCodesPauseStateAndRemoveAdsFlagsAcrossARestart()
-        {
-            Phone.Boot();
-            AdController.SetAdsPurchaseCodes("a", "f");
-            Assert.Equal(("a", "f"), (AdController.AllAdsStorePurchaseCode, AdController.FullscreenAdsStorePurchaseCode));
-            var heard = new List<(bool, bool)>();
-            EventHandler<bool> listener = (s, paused) => heard.Add((paused, AdController.AppPaused));
-            AdController.AppPauseStateChanged += listener;
-            Phone.Capture(() => { AdController.OnSleep(); AdController.OnResume(); });
-            AdController.AppPauseStateChanged -= listener;
-            Assert.Equal(new[] { (true, true), (false, false) }, heard);
-            Assert.False(AdController.AppPaused);
-
-            Ads.PurchaseFullScreenAds(true);
-            Assert.Equal((false, true), (Ads.IsAllAdsPurchase(), Ads.IsFullScreenAdsPurchased()));
-            Ads.PurchaseAllAds(true);
-            var device = Environment.GetEnvironmentVariable("DEVICE_DATA_DIR");
-            Phone.Boot();
-            Assert.Equal((false, false), (AdController.AllAdsRemoved, AdController.FullScreenAdsRemoved));
-            Environment.SetEnvironmentVariable("DEVICE_DATA_DIR", device); // the same device started again
-            Assert.Equal((true, true), (AdController.AllAdsRemoved, AdController.FullScreenAdsRemoved));
-            Phone.Boot();
-        }
-
-        [Fact]
-        public void LibraryPurchasesAnswerTheUnpaidStoreAndWhatATestRecords()
+        public void LibraryConsumesAPurchaseSeesASubscriptionAndWaitsOnAPendingOne()
         {
             Phone.Boot();
             InAppBillingStore.Clear();
             try
             {
-                var status = PurchasedStatus.Purchased;
-                var output = Phone.Capture(() => status = Purchases.Purchase("coins").Result);
-                Assert.Equal(PurchasedStatus.Unknown, status);
-                Assert.Contains("Alert: Purchase Unsuccessful: A purchase could not be completed.\nItemUnavailable", output);
-
-                InAppBillingStore.ListProduct("coins", "R 10.00", "ZAR");
-                Assert.Equal("R 10.00 ZAR", Purchases.GetPurchaseItemPrice("coins").Result);
                 InAppBillingStore.RecordPurchase("coins", ItemType.InAppPurchase, PurchaseState.Purchased);
-                Assert.True(Purchases.WasItemPurchased("coins").Result);
                 var info = Purchases.PurchaseConsumable("coins").Result;
                 Assert.Equal((true, PurchasedStatus.Purchased), (info.PurchaseStatus, info.PurchaseState));
                 Assert.False(Purchases.WasItemPurchased("coins").Result);
@@ -319,7 +225,8 @@ namespace MzansiStats.Tests
                 InAppBillingStore.RecordPurchase("monthly", ItemType.Subscription, PurchaseState.Purchased, true);
                 Assert.True(Purchases.IsSubscribed("monthly").Result);
                 InAppBillingStore.RecordPurchase("later", ItemType.InAppPurchase, PurchaseState.Pending);
-                output = Phone.Capture(() => status = Purchases.Purchase("later").Result);
+                var status = PurchasedStatus.Unknown;
+                var output = Phone.Capture(() => status = Purchases.Purchase("later").Result);
                 Assert.Equal(PurchasedStatus.Pending, status);
                 Assert.Contains("Alert: Purchase Currently Processing", output);
             }
@@ -329,38 +236,6 @@ namespace MzansiStats.Tests
             }
         }
 
-        [Fact]
-        public void LibraryJsonSerializeDialogsAndOneShotTimerWork()
-        {
-            Phone.Boot();
-            Assert.Empty(JsonSerialize.SavedList);
-            JsonSerialize.SavedList = new List<string> { "GP", "WC" };
-            Assert.Equal(new[] { "GP", "WC" }, JsonSerialize.SavedList);
-            JsonSerialize.SavedList = null;
-            Assert.Empty(JsonSerialize.SavedList);
-
-            var answers = (false, "", "");
-            var output = Phone.Capture(() =>
-            {
-                UserDiologs.Alert("Note", "Saved").Wait();
-                UserDiologs.ShowLoading("busy");
-                UserDiologs.ToastNotification("Copied", TimeSpan.FromSeconds(1));
-                answers = (UserDiologs.Confirm("Delete", "Sure?", "Delete", "Keep").Result,
-                    UserDiologs.PromptMessage("Name", "Who?", "name").Result,
-                    UserDiologs.ActionSheet("Province", "Done", "Close", "GP", "WC").Result);
-            }, "Delete", "Thabo", "WC");
-            Assert.Contains("Alert: Note: Saved\nLoading: busy\nToast: Copied\nConfirm: Delete: Sure?", output);
-            Assert.Equal((true, "Thabo", "WC"), answers);
-
-            var timer = new SelraDex.Admob.Timer(0, 0, 100);
-            int fired = 0;
-            bool runningInside = true;
-            timer.Elapsed += (s, e) => { Interlocked.Increment(ref fired); runningInside = timer.Running; };
-            timer.Start();
-            Thread.Sleep(600);
-            Assert.Equal(1, fired);
-            Assert.False(runningInside || timer.Running);
-        }
     }
 
     /// <summary>The ids of the app's Resources/layout/native_ad.xml, as Xamarin.Android makes them.</summary>

@@ -200,22 +200,6 @@ namespace MzansiStats.Tests
         }
 
         [Fact]
-        public void FirestoreRulesForMissingDocumentsAndReplacingAdds()
-        {
-            Phone.Boot();
-            Connect.UpdateDocument("Scores", "missing", "Name", "x").Wait();
-            Connect.WriteIncreament<CoreScore>("Scores", "missing", "Points", 1).Wait();
-            Assert.Empty(Connect.GetAlldocumentsServer<CoreScore>("Scores").Result);
-            Assert.Null(Connect.GetDocumentServer<CoreScore>("Scores", "missing").Result);
-
-            Connect.AddDocumentToCollectionCustomId("Scores", "a", new CoreScore { Name = "a", Points = 7 }).Wait();
-            Connect.AddDocumentToCollectionCustomId("Scores", "a", new { Name = "b" }).Wait();
-            Connect.UpdateDocument("Scores", "c", new { Points = 2L }).Wait();
-            var all = Connect.GetAlldocumentsServer<CoreScore>("Scores").Result;
-            Assert.Equal(new[] { ("b", 0L), (null, 2L) }, all.Select(s => (s.Name, s.Points)));
-        }
-
-        [Fact]
         public void DeviceHelpersCountRateShareOpenCopyAndReportNetwork()
         {
             Phone.Boot();

@@ -82,7 +82,7 @@ namespace MzansiStats.Tests
         }
 
         [Fact]
-        public void AboutPageSwitchesThemeLinksSellsAdsAndSendsFeedback()
+        public void AboutPageLinksTheSourceSellsAdsAndSendsFeedback()
         {
             var device = Phone.NewFolder();
             var output = Host.Run("Keep Ads\ngo //About\nshow\ntap datasourcelink\ntap RmveAllAdsButton\ntap RestoreAllAdsBttn\n" +

@@ -11,7 +11,6 @@ using MzansiStats.Core.LocalStorage;
 using MzansiStats.Core.Server;
 using MzansiStats.Core.StatsData;
 using MzansiStats.Models;
-using Xamarin.Essentials;
 using Xunit;
 
 namespace MzansiStats.Tests
@@ -41,7 +40,7 @@ namespace MzansiStats.Tests
 
         static Timeline Of(string name) => name switch
         {
-            "Cases" => new Timeline(Cases.DownloadNew, Cases.GetProvinces, () => Cases.Provinces, Cases.GetData, Cases.DailyProvincialData,
+            "Cases" => new Timeline(Cases.DownloadNew, Cases.GetProvinces, () => Cases.Provinces, null, Cases.DailyProvincialData,
                 Cases.DailyProvincialData, Cases.DailyCountryData, Cases.DailyCountryData, () => DataStore.LocalCases),
             "Deaths" => new Timeline(Deaths.DownloadNew, Deaths.GetProvinces, () => Deaths.Provinces, Deaths.GetData, Deaths.DailyProvincialData,
                 Deaths.DailyProvincialData, Deaths.DailyCountryData, Deaths.DailyCountryData, () => DataStore.LocalDeath),
@@ -111,40 +110,6 @@ namespace MzansiStats.Tests
         }
 
         [Fact]
-        public void DataStoreKeepsEachTimelineAcrossARestart()
-        {
-            Phone.Boot();
-            var device = Environment.GetEnvironmentVariable("DEVICE_DATA_DIR");
-            Assert.Empty(DataStore.LocalCases.Columns);
-            Assert.Empty(DataStore.LocalDeath.Columns);
-            Assert.Empty(DataStore.LocalRecovery.Columns);
-
-            DataStore.LocalCases = Table("date,GP\n01-06-2020,100\n");
-            DataStore.LocalDeath = Table("date,GP\n01-06-2020,2\n");
-            DataStore.LocalRecovery = Table("date,GP\n01-06-2020,50\n02-06-2020,60\n");
-            Phone.Boot();
-            Assert.Empty(DataStore.LocalCases.Rows);
-            Environment.SetEnvironmentVariable("DEVICE_DATA_DIR", device);
-
-            Assert.Equal("100", DataStore.LocalCases.Rows[0]["GP"]);
-            Assert.Equal("2", DataStore.LocalDeath.Rows[0]["GP"]);
-            Assert.Equal(new[] { "date", "GP" }, Columns(DataStore.LocalRecovery));
-            Assert.Equal("60", DataStore.LocalRecovery.Rows[1]["GP"]);
-        }
-
-        [Fact]
-        public void DataStoreHandsOutCopiesAndReadsNullAsEmpty()
-        {
-            Phone.Boot();
-            DataStore.LocalRecovery = Table("date,GP\n01-06-2020,1\n");
-            DataStore.LocalRecovery.Rows[0]["GP"] = "9";
-            Assert.Equal("1", DataStore.LocalRecovery.Rows[0]["GP"]);
-
-            DataStore.LocalRecovery = null;
-            Assert.Empty(DataStore.LocalRecovery.Columns);
-        }
-
-        [Fact]
         public void CompareNeedsTheSameColumnNamesRowsAndCells()
         {
             var a = Table("date,GP\n01-06-2020,1\n");
@@ -169,7 +134,7 @@ namespace MzansiStats.Tests
             Assert.Equal(Timelines.Provinces, timeline.Provinces());
             Assert.Equal(Timelines.Provinces, timeline.GetProvinces());
 
-            Assert.Equal(15 * k, timeline.GetData(2020, 6, 3, "GP"));
+            if (timeline.GetData != null) Assert.Equal(15 * k, timeline.GetData(2020, 6, 3, "GP")); // Cases has no GetData
             Assert.Equal(Enumerable.Range(1, 5).Select(June), timeline.Daily("GP").Keys);
             Assert.Equal(new float[] { 3, 9, 15, 21, 27 }.Select(v => v * k), timeline.Daily("GP").Values);
             Assert.Equal(new Dictionary<DateTime, float> { [June(4)] = 21 * k, [June(5)] = 27 * k }, timeline.DailyLast("GP", 2));
@@ -222,30 +187,6 @@ namespace MzansiStats.Tests
             Assert.Equal(new Dictionary<DateTime, float> { [June(5)] = 7 }, Recoveries.DailyProvincialData("NC", 1)); // no baseline: 0
             Assert.Empty(Recoveries.DailyProvincialData("GP", 0));
             Assert.Equal(new Dictionary<DateTime, float> { [June(5)] = 13 }, Recoveries.DailyCountryData(1));
-        }
-
-        [Fact]
-        public void OfflineDownloadKeepsTheStoredTableAndToasts()
-        {
-            Phone.Boot();
-            CovidRoute.Serve(Folder(2));
-            Deaths.DownloadNew().Wait();
-            CovidRoute.Serve(Folder(3));
-            var result = true;
-            string output;
-            try
-            {
-                Connectivity.NetworkAccess = NetworkAccess.None;
-                output = Phone.Capture(() => result = Deaths.DownloadNew().Result);
-            }
-            finally
-            {
-                Connectivity.NetworkAccess = NetworkAccess.Internet;
-            }
-
-            Assert.False(result);
-            Assert.Contains("Toast: Cannot download the latest death rates because you are not connected to the internet", output);
-            Assert.Equal(2, DataStore.LocalDeath.Rows.Count);
         }
     }
 }

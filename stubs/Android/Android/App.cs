@@ -23,17 +23,13 @@ namespace Android.App
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
         public bool MainLauncher { get; set; }
-        public Content.PM.ConfigChanges ConfigurationChanges { get; set; }
-        public Content.PM.ScreenOrientation ScreenOrientation { get; set; }
     }
 
     public class Application : Content.Context
     {
         /// <summary>The application context of the launched app.</summary>
-        public static Content.Context Context { get; set; } = new Application();
+        public static Content.Context Context { get; } = new Application();
 
         /// <summary>The launched app's assembly (set by Forms.Init); its Resource class names the
         /// layouts and ids that LayoutInflater resolves.</summary>
@@ -47,20 +43,12 @@ namespace Android.App
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
 
         public void PerformCreate(OS.Bundle bundle) => OnCreate(bundle);
         public void PerformStart() => OnStart();
         public void PerformResume() => OnResume();
         public void PerformPause() => OnPause();
     }
-}
-
-namespace Android.Content.PM
-{
-    [Flags]
-    public enum ConfigChanges { None = 0, Orientation = 128, ScreenSize = 1024, UiMode = 512, ScreenLayout = 256, SmallestScreenSize = 2048 }
-    public enum ScreenOrientation { Unspecified = -1, Portrait = 1 }
 }
 
 namespace Android.OS

@@ -9,18 +9,13 @@ using System.Reflection;
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { TransferLocalRef = 1 }
 
-    /// <summary>One argument of a JNI call: a Java object or a primitive.</summary>
+    /// <summary>One argument of a JNI call: a Java object.</summary>
     public struct JValue
     {
         internal readonly object Value;
         public JValue(Java.Lang.Object value) { Value = value; }
-        public JValue(bool value) { Value = value; }
-        public JValue(int value) { Value = value; }
-        public JValue(long value) { Value = value; }
-        public JValue(float value) { Value = value; }
-        public JValue(double value) { Value = value; }
     }
 
     public static partial class JNIEnv
@@ -132,7 +127,6 @@ namespace Android.Runtime
                 var value = parms[i].Value;
                 var type = parameters[i].ParameterType;
                 if (value is Java.Lang.String s && type == typeof(string)) args[i] = s.ToString();
-                else if (value != null && type.IsPrimitive) args[i] = Convert.ChangeType(value, type);
                 else args[i] = value;
             }
             return args;

@@ -16,11 +16,10 @@ namespace Android.Runtime
 
 namespace Java.Lang
 {
-    public class Object : IDisposable
+    public class Object
     {
         public Object() { Handle = Android.Runtime.JNIEnv.Register(this); }
         public IntPtr Handle { get; }
-        public void Dispose() { }
 
         /// <summary>The object a JNI handle stands for (null for a zero handle).</summary>
         public static T GetObject<T>(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) where T : class =>
@@ -44,7 +43,6 @@ namespace Java.Lang
         readonly double value;
         public Double(double value) { this.value = value; }
         public override float FloatValue() => (float)value;
-        public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>A Java throwable; FromException wraps a .NET exception.</summary>

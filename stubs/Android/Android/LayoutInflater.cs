@@ -57,11 +57,6 @@ namespace Android.Views
 
             var id = (string)element.Attribute(AndroidNs + "id");
             if (id != null) view.Id = ResolveId(id, ids);
-            switch ((string)element.Attribute(AndroidNs + "visibility"))
-            {
-                case "invisible": view.Visibility = ViewStates.Invisible; break;
-                case "gone": view.Visibility = ViewStates.Gone; break;
-            }
             var text = (string)element.Attribute(AndroidNs + "text");
             if (text != null && !text.StartsWith("@") && view is Widget.TextView textView) textView.Text = text;
 

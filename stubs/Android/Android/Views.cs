@@ -1,5 +1,5 @@
 // Stand-in for Android.Views and Android.Content.Res: views kept as a plain tree with ids,
-// visibility, background colour and layer type (a group tells its hierarchy listener about
+// visibility and background colour (a group tells its hierarchy listener about
 // children added and removed), and resources that hand out identifiers by name.
 using System.Collections.Generic;
 
@@ -23,9 +23,9 @@ namespace Android.Content.Res
 
 namespace Android.Views
 {
-    public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+    public enum ViewStates { Visible = 0, Gone = 8 }
 
-    public enum LayerType { None = 0, Software = 1, Hardware = 2 }
+    public enum LayerType { Software = 1 }
 
     [Android.Runtime.Register("android/view/View")]
     public class View : Java.Lang.Object
@@ -37,11 +37,10 @@ namespace Android.Views
         public ViewStates Visibility { get; set; }
         public Graphics.Color? BackgroundColor { get; private set; }
         public ViewGroup Parent { get; internal set; }
-        public LayerType LayerType { get; private set; }
 
         public virtual void SetBackgroundColor(Graphics.Color color) => BackgroundColor = color;
 
-        public void SetLayerType(LayerType layerType, Graphics.Paint paint) => LayerType = layerType;
+        public void SetLayerType(LayerType layerType, Graphics.Paint paint) { }
 
         public View FindViewById(int id) => FindViewById<View>(id);
 
@@ -64,7 +63,6 @@ namespace Android.Views
 
         public void SetOnHierarchyChangeListener(IOnHierarchyChangeListener listener) => hierarchyListener = listener;
 
-        public int ChildCount => children.Count;
         public View GetChildAt(int index) => children[index];
 
         public virtual void AddView(View child)

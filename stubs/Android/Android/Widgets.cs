@@ -38,10 +38,9 @@ namespace Android.Widget
     {
         public ImageView(Context context) : base(context) { }
 
-        public Drawable Drawable { get; private set; }
         public bool AdjustViewBounds { get; private set; }
 
-        public void SetImageDrawable(Drawable drawable) => Drawable = drawable;
+        public void SetImageDrawable(Drawable drawable) { }
         public void SetAdjustViewBounds(bool adjustViewBounds) => AdjustViewBounds = adjustViewBounds;
     }
 

@@ -10,7 +10,6 @@ namespace Xamarin.Forms.Platform.Android
 {
     public interface IVisualElementRenderer
     {
-        VisualElement Element { get; }
         void SetElement(VisualElement element);
     }
 

@@ -7,13 +7,8 @@ namespace Xamarin.Forms.Platform.Android
 {
     public class ElementChangedEventArgs<TElement> : System.EventArgs where TElement : Element
     {
-        public ElementChangedEventArgs(TElement oldElement, TElement newElement)
-        {
-            OldElement = oldElement;
-            NewElement = newElement;
-        }
+        public ElementChangedEventArgs(TElement newElement) { NewElement = newElement; }
 
-        public TElement OldElement { get; }
         public TElement NewElement { get; }
     }
 
@@ -26,14 +21,12 @@ namespace Xamarin.Forms.Platform.Android
 
         public TNativeView Control { get; private set; }
 
-        VisualElement IVisualElementRenderer.Element => Element;
-
         public void SetElement(VisualElement element)
         {
             var old = Element;
             if (old != null) old.PropertyChanged -= OnElementPropertyChanged;
             Element = (TView)element;
-            OnElementChanged(new ElementChangedEventArgs<TView>(old, Element));
+            OnElementChanged(new ElementChangedEventArgs<TView>(Element));
             if (Element != null) Element.PropertyChanged += OnElementPropertyChanged;
         }
 

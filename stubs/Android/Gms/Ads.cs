@@ -44,21 +44,14 @@ namespace Android.Gms.Ads
     [Register("com/google/android/gms/ads/RequestConfiguration")]
     public class RequestConfiguration : Java.Lang.Object
     {
-        RequestConfiguration(IList<string> testDeviceIds) { TestDeviceIds = testDeviceIds; }
-        internal IList<string> TestDeviceIds { get; }
+        RequestConfiguration() { }
 
+        /// <summary>The stand-in serves the same ads to every device, so test device ids change nothing.</summary>
         public class Builder : Java.Lang.Object
         {
-            readonly List<string> testDeviceIds = new List<string>();
+            public Builder SetTestDeviceIds(IList<string> ids) => this;
 
-            public Builder SetTestDeviceIds(IList<string> ids)
-            {
-                testDeviceIds.Clear();
-                testDeviceIds.AddRange(ids);
-                return this;
-            }
-
-            public RequestConfiguration Build() => new RequestConfiguration(testDeviceIds.ToArray());
+            public RequestConfiguration Build() => new RequestConfiguration();
         }
     }
 
@@ -80,20 +73,16 @@ namespace Android.Gms.Ads
     [Register("com/google/android/gms/ads/AdError")]
     public class AdError : Java.Lang.Object
     {
-        internal AdError(int code, string message) { Code = code; Message = message; }
-        public int Code { get; }
+        internal AdError(string message) { Message = message; }
         public string Message { get; }
-        public override string ToString() => $"{Code}: {Message}";
     }
 
     [Register("com/google/android/gms/ads/LoadAdError")]
     public class LoadAdError : AdError
     {
-        internal const int InvalidRequest = 1;
+        LoadAdError(string message) : base(message) { }
 
-        internal LoadAdError(int code, string message) : base(code, message) { }
-
-        internal static LoadAdError EmptyUnitId() => new LoadAdError(InvalidRequest, "Invalid request: the ad unit ID is empty.");
+        internal static LoadAdError EmptyUnitId() => new LoadAdError("Invalid request: the ad unit ID is empty.");
     }
 
     [Register("com/google/android/gms/ads/AdListener")]
@@ -103,8 +92,6 @@ namespace Android.Gms.Ads
         public virtual void OnAdFailedToLoad(LoadAdError p0) { }
         public virtual void OnAdImpression() { }
         public virtual void OnAdClosed() { }
-        public virtual void OnAdOpened() { }
-        public virtual void OnAdClicked() { }
     }
 
     [Register("com/google/android/gms/ads/AdLoadCallback")]
@@ -166,9 +153,8 @@ namespace Android.Gms.Ads
             AdListener?.OnAdLoaded();
         }
 
-        /// <summary>The stand-in banner never refreshes, so pausing and resuming change nothing.</summary>
+        /// <summary>The stand-in banner never refreshes, so pausing changes nothing.</summary>
         public void Pause() { }
-        public void Resume() { }
     }
 
     /// <summary>Loads native ads for one ad unit.</summary>

@@ -24,7 +24,7 @@ namespace Android.Gms.Ads.Interstitial
         {
             if (activity == null)
             {
-                FullScreenContentCallback?.OnAdFailedToShowFullScreenContent(new AdError(0, "The ad cannot be shown without an activity."));
+                FullScreenContentCallback?.OnAdFailedToShowFullScreenContent(new AdError("The ad cannot be shown without an activity."));
                 return;
             }
             Console.WriteLine($"Ad: interstitial {AdUnitId} shown");

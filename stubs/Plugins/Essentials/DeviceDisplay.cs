@@ -6,7 +6,6 @@ namespace Xamarin.Essentials
 {
     public enum DisplayOrientation
     {
-        Unknown,
         Portrait,
         Landscape
     }
@@ -34,12 +33,6 @@ namespace Xamarin.Essentials
 
     public class DisplayInfoChangedEventArgs : EventArgs
     {
-        public DisplayInfoChangedEventArgs(DisplayInfo displayInfo)
-        {
-            DisplayInfo = displayInfo;
-        }
-
-        public DisplayInfo DisplayInfo { get; }
     }
 
     public static class DeviceDisplay
@@ -53,7 +46,7 @@ namespace Xamarin.Essentials
             set
             {
                 mainDisplayInfo = value;
-                MainDisplayInfoChanged?.Invoke(null, new DisplayInfoChangedEventArgs(value));
+                MainDisplayInfoChanged?.Invoke(null, new DisplayInfoChangedEventArgs());
             }
         }
 

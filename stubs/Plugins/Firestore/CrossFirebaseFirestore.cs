@@ -38,17 +38,19 @@ namespace Plugin.Firebase.Firestore
     class Query : IQuery
     {
         protected readonly string collection;
-        readonly List<(string Field, object Value)> greaterThan;
+        readonly string field;
+        readonly DateTimeOffset after;
 
-        public Query(string collection, List<(string, object)> greaterThan)
+        public Query(string collection, string field = null, DateTimeOffset after = default)
         {
             this.collection = collection;
-            this.greaterThan = greaterThan;
+            this.field = field;
+            this.after = after;
         }
 
         public IQuery WhereGreaterThan(string field, object value)
         {
-            return new Query(collection, new List<(string, object)>(greaterThan) { (field, value) });
+            return new Query(collection, field, (DateTimeOffset)value);
         }
 
         public Task<IQuerySnapshot<T>> GetDocumentsAsync<T>(Source source)
@@ -56,16 +58,13 @@ namespace Plugin.Firebase.Firestore
             var documents = FirestoreFile.Read(root =>
             {
                 IEnumerable<KeyValuePair<string, JToken>> docs = FirestoreFile.Collection(root, collection);
-                foreach (var (field, value) in greaterThan)
-                {
-                    docs = docs.Where(d => FirestoreFields.Compare(d.Value[field], value) > 0);
-                }
                 // By id, or by the compared field first when there is one, as Firestore orders.
                 var ordered = docs.OrderBy(d => d.Key, StringComparer.Ordinal);
-                if (greaterThan.Count > 0)
+                if (field != null)
                 {
                     ordered = docs
-                        .OrderBy(d => FirestoreFields.SortKey(d.Value[greaterThan[0].Field]))
+                        .Where(d => d.Value[field] != null && FirestoreFields.ToTimestamp(d.Value[field]) > after)
+                        .OrderBy(d => FirestoreFields.ToTimestamp(d.Value[field]))
                         .ThenBy(d => d.Key, StringComparer.Ordinal);
                 }
                 return ordered.Select(d => (IDocumentSnapshot<T>)new DocumentSnapshot<T>(FirestoreFields.ToObject<T>((JObject)d.Value))).ToList();
@@ -79,7 +78,7 @@ namespace Plugin.Firebase.Firestore
         const string IdChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
 
         public CollectionReference(string collection)
-            : base(collection, new List<(string, object)>())
+            : base(collection)
         {
         }
 
@@ -263,14 +262,8 @@ namespace Plugin.Firebase.Firestore
                 case FieldValue fieldValue when fieldValue.IsServerTimestamp:
                     return Timestamp(now);
                 case FieldValue increment:
-                    if (stored != null && stored.Type == JTokenType.Float)
-                    {
-                        return new JValue((double)stored + increment.Increment);
-                    }
                     return new JValue((stored != null && stored.Type == JTokenType.Integer ? (long)stored : 0) + increment.Increment);
                 case DateTimeOffset time:
-                    return Timestamp(time);
-                case DateTime time:
                     return Timestamp(time);
                 default:
                     return JToken.FromObject(value);
@@ -278,13 +271,6 @@ namespace Plugin.Firebase.Firestore
         }
 
         static JToken Timestamp(DateTimeOffset time) => new JValue(time.ToUniversalTime().ToString("o", CultureInfo.InvariantCulture));
-
-        static bool TryTimestamp(JToken token, out DateTimeOffset time)
-        {
-            time = default;
-            return token != null && token.Type == JTokenType.String
-                && DateTimeOffset.TryParseExact((string)token, "o", CultureInfo.InvariantCulture, DateTimeStyles.None, out time);
-        }
 
         public static T ToObject<T>(JObject document)
         {
@@ -301,56 +287,10 @@ namespace Plugin.Firebase.Firestore
 
         static object ToClr(JToken token, Type type)
         {
-            var target = Nullable.GetUnderlyingType(type) ?? type;
-            if (token.Type == JTokenType.Null)
-            {
-                return type.IsValueType && target == type ? Activator.CreateInstance(type) : null;
-            }
-            if (target == typeof(DateTimeOffset) || target == typeof(DateTime))
-            {
-                var time = TryTimestamp(token, out var parsed)
-                    ? parsed
-                    : DateTimeOffset.Parse((string)token, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
-                return target == typeof(DateTime) ? (object)time.UtcDateTime : time;
-            }
-            return token.ToObject(type);
+            return type == typeof(DateTimeOffset) ? ToTimestamp(token) : token.ToObject(type);
         }
 
-        /// <summary>The order of a stored timestamp or number that passed a comparison.</summary>
-        public static decimal SortKey(JToken stored) =>
-            TryTimestamp(stored, out var time) ? time.UtcTicks : (decimal)stored;
-
-        /// <summary>
-        /// Compares a stored value with a query value: timestamps with DateTimeOffset or DateTime,
-        /// numbers with numbers. A missing field or one of another kind is never greater (-1).
-        /// </summary>
-        public static int Compare(JToken stored, object value)
-        {
-            switch (value)
-            {
-                case DateTimeOffset _:
-                case DateTime _:
-                    var limit = value is DateTime dateTime ? new DateTimeOffset(dateTime) : (DateTimeOffset)value;
-                    return TryTimestamp(stored, out var time) ? time.CompareTo(limit) : -1;
-                case sbyte _:
-                case byte _:
-                case short _:
-                case ushort _:
-                case int _:
-                case uint _:
-                case long _:
-                case ulong _:
-                case float _:
-                case double _:
-                case decimal _:
-                    if (stored == null || (stored.Type != JTokenType.Integer && stored.Type != JTokenType.Float))
-                    {
-                        return -1;
-                    }
-                    return ((double)stored).CompareTo(Convert.ToDouble(value, CultureInfo.InvariantCulture));
-                default:
-                    throw new NotSupportedException($"The stand-in compares timestamps and numbers only, not {value?.GetType().Name ?? "null"}.");
-            }
-        }
+        public static DateTimeOffset ToTimestamp(JToken token) =>
+            DateTimeOffset.ParseExact((string)token, "o", CultureInfo.InvariantCulture, DateTimeStyles.None);
     }
 }

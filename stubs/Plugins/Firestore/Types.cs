@@ -76,7 +76,7 @@ namespace Plugin.Firebase.Firestore
 
     public interface IQuery
     {
-        /// <summary>Only documents whose field holds a value greater than the given one.</summary>
+        /// <summary>Only documents whose field holds a timestamp later than the given DateTimeOffset.</summary>
         IQuery WhereGreaterThan(string field, object value);
 
         Task<IQuerySnapshot<T>> GetDocumentsAsync<T>(Source source);

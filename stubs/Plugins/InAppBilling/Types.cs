@@ -28,8 +28,7 @@ namespace Plugin.InAppBilling
 
     public enum ConsumptionState
     {
-        NotConsumed,
-        Consumed
+        NotConsumed
     }
 
     public enum PurchaseError

@@ -11,9 +11,5 @@ namespace Xamarin.CommunityToolkit.Effects
     {
         public static readonly BindableProperty TintColorProperty =
             BindableProperty.CreateAttached("TintColor", typeof(Color), typeof(IconTintColorEffect), default(Color));
-
-        public static Color GetTintColor(BindableObject element) => (Color)element.GetValue(TintColorProperty);
-
-        public static void SetTintColor(BindableObject element, Color value) => element.SetValue(TintColorProperty, value);
     }
 }
