@@ -16,25 +16,9 @@ namespace Syncfusion.SfChart.XForms
         RoundEnd
     }
 
-    public class ChartAxisTitle : Element
+    /// <summary>An axis title: the same text and colours as the chart's title.</summary>
+    public class ChartAxisTitle : ChartTitle
     {
-        public static readonly BindableProperty TextProperty =
-            BindableProperty.Create(nameof(Text), typeof(string), typeof(ChartAxisTitle), string.Empty);
-
-        public static readonly BindableProperty TextColorProperty =
-            BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(ChartAxisTitle), Color.Default);
-
-        public string Text
-        {
-            get => (string)GetValue(TextProperty);
-            set => SetValue(TextProperty, value);
-        }
-
-        public Color TextColor
-        {
-            get => (Color)GetValue(TextColorProperty);
-            set => SetValue(TextColorProperty, value);
-        }
     }
 
     public abstract class ChartAxis : Element
