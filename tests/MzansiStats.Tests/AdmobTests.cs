@@ -64,6 +64,10 @@ namespace MzansiStats.Tests
             {
                 Ads.PurchaseAllAds(false);
             }
+            // The late banner's page has left the app: its renderer no longer hears a resume.
+            var resumed = Phone.Capture(AdController.OnResume);
+            Assert.DoesNotContain("Ad: banner banner-late", resumed);
+            Assert.Contains("Ad: banner banner-removed 392x50", resumed);
         }
 
         [Fact]
@@ -142,6 +146,14 @@ namespace MzansiStats.Tests
                 Phone.Capture(AdController.ThemeChanged);
                 view = ((VelronixNativeDroid)Platform.GetRenderer(native)).Control;
                 Assert.Equal(Hex("#A0B0C0"), view.FindViewById<AW.TextView>(Ids.ad_headline).TextColor);
+
+                // The reload after an impression releases the ad it replaces.
+                var elapsed = typeof(NativeAdLoaderDroid).GetMethod("ReloadTimer_Elapsed", BindingFlags.NonPublic | BindingFlags.Static);
+                output = Phone.Capture(() => elapsed.Invoke(null, new object[] { null, null }));
+                Assert.Matches($"Ad: native {unit} destroyed[\\s\\S]*Ad: native {unit} shown", output);
+                // Once its page has left the app, the renderer no longer redraws.
+                Show(new ContentPage(), app);
+                Assert.DoesNotContain("Ad: native", Phone.Capture(AdController.ThemeChanged));
             }
             finally
             {

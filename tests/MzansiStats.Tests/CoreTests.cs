@@ -351,6 +351,24 @@ namespace MzansiStats.Tests
         }
 
         [Fact]
+        public void BothLibrariesDialogsTellACancelledPromptFromASentOne()
+        {
+            Phone.Boot();
+            var prompts = new Func<System.Threading.Tasks.Task<string>>[]
+            {
+                () => UserDiologs.PromptMessage("Name", "Your name?", "name"),
+                () => SelraDex.Admob.Helper.UserDiologs.PromptMessage("Name", "Your name?", "name"),
+            };
+            foreach (var prompt in prompts)
+            {
+                string sent = null, cancelled = "";
+                Phone.Capture(() => sent = prompt().Result, "Thandi", "Send");
+                Phone.Capture(() => cancelled = prompt().Result, "Thandi", "Cancel");
+                Assert.Equal(("Thandi", null), (sent, cancelled));
+            }
+        }
+
+        [Fact]
         public void ControlsBuildAndShowAndTheSearchPlateIsClear()
         {
             var search = new VelronixSearchBar();

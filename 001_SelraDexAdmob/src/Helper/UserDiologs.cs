@@ -13,10 +13,9 @@ namespace SelraDex.Admob.Helper
         static IUserDialogs dialogs = UserDialogs.Instance;
         public static async Task<string> PromptMessage(string title, string message,string placeholder,string Accept="Send") 
         {
-          // A cancelled prompt still returns its text, so callers cannot tell cancel from send
-          // here.
+          // A cancelled prompt returns null, so callers can tell cancel from send.
           var response= await dialogs.PromptAsync(message, title, Accept, "Cancel",placeholder);
-           return response.Text;
+           return response.Ok ? response.Text : null;
         }
         public static Task Alert(string title, string message, string Ok = "Ok")
         {

@@ -16,10 +16,15 @@ namespace Android.Runtime
 
 namespace Java.Lang
 {
-    public class Object
+    public class Object : IDisposable
     {
         public Object() { Handle = Android.Runtime.JNIEnv.Register(this); }
         public IntPtr Handle { get; }
+
+        /// <summary>Releases the object; subclasses free what they hold in Dispose(bool).</summary>
+        public void Dispose() => Dispose(true);
+
+        protected virtual void Dispose(bool disposing) { }
 
         /// <summary>The object a JNI handle stands for (null for a zero handle).</summary>
         public static T GetObject<T>(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) where T : class =>

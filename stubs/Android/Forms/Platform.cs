@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Forms.Platform.Android's Platform: keeps track of the shown page and gives
 // each element whose type has a registered renderer that renderer, as Android does when a page is
-// shown, with the element's Renderer property set.
+// shown, with the element's Renderer property set. A page that leaves the app (a new main page or
+// application) has its renderers disposed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +45,7 @@ namespace Xamarin.Forms.Platform.Android
             var old = ShownPage;
             ShownPage = page;
             old?.SendDisappearing();
+            if (old != null && !InApp(old)) DisposeRenderers(old);
             if (page == null) return;
             AttachRenderers(page);
             page.DescendantAdded -= OnDescendantAdded;
@@ -75,6 +77,24 @@ namespace Xamarin.Forms.Platform.Android
             foreach (var child in ((IElementController)root).LogicalChildren.ToList())
             {
                 foreach (var e in Descendants(child)) yield return e;
+            }
+        }
+
+        static bool InApp(Element element)
+        {
+            for (; element != null; element = element.Parent)
+            {
+                if (element == application.MainPage) return true;
+            }
+            return false;
+        }
+
+        static void DisposeRenderers(Element root)
+        {
+            foreach (var element in Descendants(root))
+            {
+                (GetRenderer(element) as IDisposable)?.Dispose();
+                SetRenderer(element, null);
             }
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Forms.Platform.Android's renderers: ViewRenderer<,> keeps its element and
-// native control and hears the element's property changes; SearchBarRenderer builds a SearchView.
+// native control and hears the element's property changes until it is disposed;
+// SearchBarRenderer builds a SearchView.
 using System.ComponentModel;
 using Android.Content;
 
@@ -31,6 +32,13 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TView> e) { }
+
+        /// <summary>A disposed renderer no longer hears its element.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null) Element.PropertyChanged -= OnElementPropertyChanged;
+            base.Dispose(disposing);
+        }
 
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
 

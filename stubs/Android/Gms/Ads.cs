@@ -3,10 +3,9 @@
 // Ads load at once and always fill, except that an empty (or null) ad unit id fails with a
 // LoadAdError. Each banner loaded prints "Ad: banner {unitId} {width}x{height}".
 //
-// Adaptive banner sizes: the width is the given width in dp; -1 (full width) means the stand-in
-// screen's width, 1080 px / 2.75 = 392 dp in portrait (also for the current orientation) and
-// 1920 px / 2.75 = 698 dp in landscape. The height follows the width alone: under 400 dp 50,
-// under 720 dp 60, otherwise 90.
+// Adaptive banner sizes: the width is the given width in dp, and the height follows it alone:
+// under 400 dp 50, under 720 dp 60, otherwise 90. A width under 1 dp gives an invalid size (0x0),
+// with which a banner fails to load.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -83,6 +82,8 @@ namespace Android.Gms.Ads
         LoadAdError(string message) : base(message) { }
 
         internal static LoadAdError EmptyUnitId() => new LoadAdError("Invalid request: the ad unit ID is empty.");
+
+        internal static LoadAdError InvalidSize() => new LoadAdError("Invalid request: the ad size is invalid.");
     }
 
     [Register("com/google/android/gms/ads/AdListener")]
@@ -112,23 +113,18 @@ namespace Android.Gms.Ads
     [Register("com/google/android/gms/ads/AdSize")]
     public class AdSize : Java.Lang.Object
     {
-        const int PortraitScreenWidth = 392;
-        const int LandscapeScreenWidth = 698;
-
         internal AdSize(int width, int height) { Width = width; Height = height; }
         public int Width { get; }
         public int Height { get; }
 
-        public static AdSize GetPortraitAnchoredAdaptiveBannerAdSize(Context context, int width) =>
-            Adaptive(width == -1 ? PortraitScreenWidth : width);
+        public static AdSize GetPortraitAnchoredAdaptiveBannerAdSize(Context context, int width) => Adaptive(width);
 
-        public static AdSize GetLandscapeAnchoredAdaptiveBannerAdSize(Context context, int width) =>
-            Adaptive(width == -1 ? LandscapeScreenWidth : width);
+        public static AdSize GetLandscapeAnchoredAdaptiveBannerAdSize(Context context, int width) => Adaptive(width);
 
-        public static AdSize GetCurrentOrientationAnchoredAdaptiveBannerAdSize(Context context, int width) =>
-            Adaptive(width == -1 ? PortraitScreenWidth : width);
+        public static AdSize GetCurrentOrientationAnchoredAdaptiveBannerAdSize(Context context, int width) => Adaptive(width);
 
-        static AdSize Adaptive(int width) => new AdSize(width, width < 400 ? 50 : width < 720 ? 60 : 90);
+        static AdSize Adaptive(int width) =>
+            width < 1 ? new AdSize(0, 0) : new AdSize(width, width < 400 ? 50 : width < 720 ? 60 : 90);
     }
 
     /// <summary>A banner view.</summary>
@@ -144,9 +140,9 @@ namespace Android.Gms.Ads
         public void LoadAd(AdRequest request)
         {
             if (AdSize == null) throw new InvalidOperationException("The ad size and ad unit ID must be set before loadAd is called.");
-            if (string.IsNullOrEmpty(AdUnitId))
+            if (string.IsNullOrEmpty(AdUnitId) || AdSize.Width < 1)
             {
-                AdListener?.OnAdFailedToLoad(LoadAdError.EmptyUnitId());
+                AdListener?.OnAdFailedToLoad(AdSize.Width < 1 ? LoadAdError.InvalidSize() : LoadAdError.EmptyUnitId());
                 return;
             }
             Console.WriteLine($"Ad: banner {AdUnitId} {AdSize.Width}x{AdSize.Height}");
@@ -155,6 +151,9 @@ namespace Android.Gms.Ads
 
         /// <summary>The stand-in banner never refreshes, so pausing changes nothing.</summary>
         public void Pause() { }
+
+        /// <summary>Releases the banner; it prints "Ad: banner {unitId} destroyed".</summary>
+        public void Destroy() => Console.WriteLine($"Ad: banner {AdUnitId} destroyed");
     }
 
     /// <summary>Loads native ads for one ad unit.</summary>

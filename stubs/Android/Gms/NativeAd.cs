@@ -50,6 +50,9 @@ namespace Android.Gms.Ads.NativeAd
         public string Store { get; }
         public Java.Lang.Double StarRating { get; }
         public string Advertiser { get; }
+
+        /// <summary>Releases the ad; it prints "Ad: native {unitId} destroyed".</summary>
+        public void Destroy() => System.Console.WriteLine($"Ad: native {AdUnitId} destroyed");
     }
 
     [Register("com/google/android/gms/ads/nativead/MediaView")]

@@ -1,6 +1,6 @@
 // Stand-in for Acr.UserDialogs: dialogs on the console. Alert, Toast and ShowLoading print one
 // line each; Confirm, Prompt and ActionSheet print the question and read the answer as the next
-// line of standard input.
+// line of standard input. A prompt reads the typed text, then the button pressed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,10 +11,14 @@ namespace Acr.UserDialogs
 {
     public class PromptResult
     {
-        public PromptResult(string text)
+        public PromptResult(bool ok, string text)
         {
+            Ok = ok;
             Text = text;
         }
+
+        /// <summary>True when the OK button was pressed, false on Cancel.</summary>
+        public bool Ok { get; }
 
         public string Text { get; }
     }
@@ -71,7 +75,9 @@ namespace Acr.UserDialogs
         public Task<PromptResult> PromptAsync(string message, string title, string okText, string cancelText, string placeholder)
         {
             Console.WriteLine($"Prompt: {title}: {message} ({placeholder}) [{okText}/{cancelText}]");
-            return Task.FromResult(new PromptResult(Console.In.ReadLine()));
+            var text = Console.In.ReadLine();
+            var button = Console.In.ReadLine()?.Trim();
+            return Task.FromResult(new PromptResult(string.Equals(button, okText?.Trim(), StringComparison.OrdinalIgnoreCase), text));
         }
 
         public Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken, params string[] buttons)

@@ -15,9 +15,8 @@ namespace SelraDex.Core.Shared.Helper
         public static async Task<string> PromptMessage(string title, string message, string placeholder, string Accept="Send")
         {
             var result = await dialogs.PromptAsync(message, title, Accept, "Cancel",placeholder);
-            // Returns the entered text whatever button was pressed, so callers cannot tell Cancel
-            // from Send by this value alone.
-            return result.Text;
+            // Returns the entered text when Send is pressed and null on Cancel.
+            return result.Ok ? result.Text : null;
         }
 
         public static Task Alert(string title, string message, string Ok = "Ok")

@@ -29,8 +29,8 @@ namespace SelraDex.Admob.droid.Ads.Banner
 
             DeviceDisplay.MainDisplayInfoChanged += DeviceDisplay_MainDisplayInfoChanged;
 
-            // Subscribes to a static event; the handler keeps this renderer reachable for as long
-            // as AdController lives.
+            // Subscribes to a static event; the handler keeps this renderer reachable until Dispose
+            // unsubscribes it.
             AdController.AppPauseStateChanged += AdController_AppPauseStateChanged;
 
         }
@@ -75,6 +75,7 @@ namespace SelraDex.Admob.droid.Ads.Banner
             {
                 Log.Info("SelraDexAdmob", "Requesting banner Ad");
 
+                adview?.Destroy();
                 adview = CreateNativeAdControl();
 
                 SetNativeControl(adview);
@@ -148,8 +149,7 @@ namespace SelraDex.Admob.droid.Ads.Banner
             }
             else if (DeviceDisplay.MainDisplayInfo.Orientation == Xamarin.Essentials.DisplayOrientation.Landscape)
             {
-                // Landscape passes -1 as the width instead of adWidth.
-                return AdSize.GetLandscapeAnchoredAdaptiveBannerAdSize(Context, -1);
+                return AdSize.GetLandscapeAnchoredAdaptiveBannerAdSize(Context, adWidth);
             }
             else
             {
@@ -274,6 +274,17 @@ namespace SelraDex.Admob.droid.Ads.Banner
             }
             
 
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                DeviceDisplay.MainDisplayInfoChanged -= DeviceDisplay_MainDisplayInfoChanged;
+                AdController.AppPauseStateChanged -= AdController_AppPauseStateChanged;
+                adview?.Destroy();
+            }
+            base.Dispose(disposing);
         }
 
     }

@@ -148,6 +148,8 @@ namespace SelraDex.Admob.droid.Ads.Interstitial
 
             Android.Util.Log.Info("SelraDexAdmob", "Interstitial ad failed to show");
             Adloaded = false;
+            // The ad cannot be shown again, so the next one is fetched at once.
+            Load(AdController.AndroidInterstitialUnitId);
 
 
             if (displayTask != null)

@@ -31,7 +31,7 @@ namespace SelraDex.Admob.droid.Ads.Native
 
     /// <summary>
     /// Holds at most one native ad for the whole app. Every renderer shows this same ad, and a new
-    /// load replaces it.
+    /// load destroys and replaces it.
     /// </summary>
     public static class NativeAdLoaderDroid
     {
@@ -118,6 +118,7 @@ namespace SelraDex.Admob.droid.Ads.Native
                     try
                     {
                         Android.Util.Log.Debug("SelraDexAdmob", "native ad has been loaded");
+                        MyNativeAd?.Destroy();
                         MyNativeAd = ad;
                         // Set before raising the event, because renderers read IsLoaded in Show
                         // and would otherwise start another load.

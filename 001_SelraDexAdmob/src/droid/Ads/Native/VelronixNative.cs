@@ -26,7 +26,7 @@ namespace SelraDex.Admob.droid.Ads.Native
 {
     /// <summary>
     /// Renderer that draws the shared native ad into the app's layout. Each instance subscribes to
-    /// static events, so the loader and controller keep every created renderer reachable.
+    /// static events, so the loader and controller keep it reachable until Dispose unsubscribes it.
     /// </summary>
     public class VelronixNativeDroid : ViewRenderer<VelronixNativeAd, NativeAdView>
     {
@@ -98,7 +98,7 @@ namespace SelraDex.Admob.droid.Ads.Native
                     return;
 
 
-                // Any failure while inflating or populating is swallowed, and the previous control
+                // Any failure while inflating or populating is logged, and the previous control
                 // stays in place.
                 try
                 {
@@ -118,7 +118,7 @@ namespace SelraDex.Admob.droid.Ads.Native
                 }
                 catch (Exception ex)
                 {
-
+                    Log.Debug("SelraDexAdmob", "NativeAd failed to show: " + ex.Message);
                 }
             }
             else
@@ -282,6 +282,18 @@ namespace SelraDex.Admob.droid.Ads.Native
         private void TheListener_AdClosed(object sender, EventArgs e)
         {
             Log.Debug("SelraDexAdmob", "Native ad has been closed");
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                AdController.AppPauseStateChanged -= App_AppPauseStateChanged;
+                VelronixNativeAd.UpdateNativeAdView -= MyNativeAd_UpdateNativeAdView;
+                VelronixNativeAd.AppearingStatusChanged -= MyNativeAd_AppearingStatusChanged;
+                NativeAdLoaderDroid.ReloadTimerAdDelivered -= NativeAdManagerDroid_ReloadTimerAdDelivered;
+            }
+            base.Dispose(disposing);
         }
     }
 
