@@ -197,6 +197,17 @@ namespace MzansiStats.Tests
             Connect.UpdateDocument("Scores", auto, "Name", "newer").Wait();
             var newer = Connect.GetAllLatestdocumentsServer<CoreScore>("Scores", given.LatestTime).Result;
             Assert.Equal("newer", Assert.Single(newer).Name);
+
+            // A write that fails, on a missing document or an unwritable store, reaches the caller.
+            Assert.ThrowsAny<Exception>(() => Connect.UpdateDocument("Scores", "missing", "Name", "x").Wait());
+            Assert.ThrowsAny<Exception>(() => Connect.WriteIncreament<CoreScore>("Scores", "missing", "Points", 1).Wait());
+            Assert.ThrowsAny<Exception>(() => Connect.WriteIncreament("Scores", "missing", new Dictionary<string, long> { ["Points"] = 1 }).Wait());
+            Unwritable(() =>
+            {
+                Assert.ThrowsAny<Exception>(() => Connect.AddDocumentToCollectionCustomId("Scores", "given", new CoreScore()).Wait());
+                Assert.ThrowsAny<Exception>(() => Connect.UpdateDocument("Scores", "given", new { Name = "lost" }).Wait());
+                return "";
+            });
         }
 
         [Fact]
@@ -351,7 +362,7 @@ namespace MzansiStats.Tests
         }
 
         [Fact]
-        public void BothLibrariesDialogsTellACancelledPromptFromASentOne()
+        public void BothLibrariesDialogsTellACancelledPromptAndListTheActionSheetsButtons()
         {
             Phone.Boot();
             var prompts = new Func<System.Threading.Tasks.Task<string>>[]
@@ -366,6 +377,9 @@ namespace MzansiStats.Tests
                 Phone.Capture(() => cancelled = prompt().Result, "Thandi", "Cancel");
                 Assert.Equal(("Thandi", null), (sent, cancelled));
             }
+            // The buttons first, the cancel button last, and no destructive one.
+            Assert.Contains("ActionSheet: Share [OK/Twitter/Cancel]", Phone.Capture(() => UserDiologs.ActionSheet("Share", "OK", "Cancel", "Twitter").Wait()));
+            Assert.Contains("ActionSheet: Share [OK/Twitter/Cancel]", Phone.Capture(() => SelraDex.Admob.Helper.UserDiologs.ActionSheet("Share", "OK", "Cancel", "Twitter").Wait()));
         }
 
         [Fact]

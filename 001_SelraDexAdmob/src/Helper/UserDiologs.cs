@@ -1,5 +1,6 @@
 using Acr.UserDialogs;
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace SelraDex.Admob.Helper
@@ -25,7 +26,7 @@ namespace SelraDex.Admob.Helper
         {
             // The destructive button is always null, so only accept, cancel and the given buttons
             // appear.
-            string response =await dialogs.ActionSheetAsync(title, accept, cancel, null, buttons);
+            string response =await dialogs.ActionSheetAsync(title, cancel, null, null, new[] { accept }.Concat(buttons).ToArray());
             return response;
         }
         public static async Task<bool> Confirm(string title, string message, string accept, string cancel ) 

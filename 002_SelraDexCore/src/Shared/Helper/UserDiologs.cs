@@ -1,5 +1,6 @@
 using Acr.UserDialogs;
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace SelraDex.Core.Shared.Helper
@@ -28,7 +29,7 @@ namespace SelraDex.Core.Shared.Helper
         {
             // Passes null as the destructive button, so only accept, cancel and the listed buttons
             // appear.
-            return await dialogs.ActionSheetAsync(title, accept, cancel, null, buttons);
+            return await dialogs.ActionSheetAsync(title, cancel, null, null, new[] { accept }.Concat(buttons).ToArray());
         }
         public static async Task<bool> Confirm(string title, string message, string accept, string cancel)
         {

@@ -28,6 +28,7 @@ namespace SelraDex.Core.Shared.Server
             catch (Exception ex)
             {
                 string message = ex.Message;
+                throw;
             }
         }
 
@@ -72,6 +73,7 @@ namespace SelraDex.Core.Shared.Server
             catch (Exception ex)
             {
                 string message = ex.Message;
+                throw;
             }
         }
         public static async Task UpdateDocument(string CollectionName, string documentId, string PropertyName,object PropertyValue)
@@ -84,12 +86,13 @@ namespace SelraDex.Core.Shared.Server
                 (string, object)[] propValues = { (PropertyName, PropertyValue) };
                
                 // UpdateDataAsync fails when the document does not exist, and that failure is
-                // swallowed here.
+                // passed on to the caller.
                 await doc.UpdateDataAsync(propValues);
             }
             catch (Exception ex)
             {
                 string message = ex.Message;
+                throw;
             }
         }
 
@@ -224,7 +227,9 @@ namespace SelraDex.Core.Shared.Server
                 await doc.UpdateDataAsync(propValues);
             }
             catch (Exception)
-            {}
+            {
+                throw;
+            }
         }
         public static async Task WriteIncreament(string CollectionName, string documentId,Dictionary<string,long>propValues)
         {
@@ -242,6 +247,7 @@ namespace SelraDex.Core.Shared.Server
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public static async Task<List<T>> GetAllLatestdocumentsServer<T>(string CollectionName,DateTimeOffset latestTime)
