@@ -1,5 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -9,10 +12,36 @@ namespace MzansiStats.Tests
     public class HostTests
     {
         // Province p (0..8) has 100 * (p + 1) cases on day 0 and gains p + 1 more each day.
-        static readonly string Data = Timelines.Folder(35,
+        static string Folder(int days) => Timelines.Folder(days,
             (d, p) => (100 * (p + 1) + (p + 1) * d).ToString(),
             (d, p) => (10 + d * d).ToString(),
             (d, p) => (50 * d).ToString());
+
+        static readonly string Data = Folder(35);
+
+        /// <summary>An http source on this machine: the launch's three downloads get Data, later ones a day more.</summary>
+        static HttpListener ServeThenANewDay(out string url)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            var (later, served) = (Folder(36), 0);
+            Task.Run(async () =>
+            {
+                while (listener.IsListening)
+                {
+                    var context = await listener.GetContextAsync();
+                    var file = Path.Combine(served++ < 3 ? Data : later, context.Request.Url.Segments.Last());
+                    context.Response.OutputStream.Write(File.ReadAllBytes(file));
+                    context.Response.Close();
+                }
+            });
+            return listener;
+        }
 
         static int Count(string output, string text) => Regex.Matches(output, Regex.Escape(text)).Count;
 
@@ -40,7 +69,8 @@ namespace MzansiStats.Tests
         [Fact]
         public void TotalShowsLatestFiguresAndRefreshes()
         {
-            var output = Host.Run("Keep Ads\nshow\ntap RefreshButton\noffline\ntap RefreshButton\nshow\n", Data);
+            using var source = ServeThenANewDay(out var url);
+            var output = Host.Run("Keep Ads\nshow\ntap RefreshButton\nshow\ntap RefreshButton\noffline\ntap RefreshButton\n", url);
             // Last day: each province gained p + 1, 45 in all; the day before too, so no change.
             Assert.Contains("Label NewCasesLabel: 45", output);
             Assert.Contains("Label LatestCasesDateLabel: 05/07/2020", output);
@@ -49,16 +79,17 @@ namespace MzansiStats.Tests
             Assert.Contains("Label NewDeathsLabel: 603", output);
             Assert.Contains("Label DeathsChangeLabel: +3.1 % increase from previous day", output);
             Assert.Contains("Label NewRecoveryLabel: 450", output);
-            Assert.Contains("Toast: No new information", output);
+            // A new day is loaded; a second refresh and one offline find nothing new.
+            Assert.Equal(1, Count(output, "Toast: New information updated"));
+            Assert.Contains("Label LatestCasesDateLabel: 06/07/2020", output.Split("> show").Last());
+            Assert.Equal(2, Count(output, "Toast: No new information"));
             Assert.Equal(3, Count(output, "because you are not connected to the internet"));
-            Assert.Contains("Toast: New information updated", output);
-            Assert.Equal(2, Count(output, "Label NewCasesLabel: 45"));
         }
 
         [Fact]
         public void CasesChartFollowsProvinceAndSpanAndShowsInterstitialEveryFourthVisit()
         {
-            var output = Host.Run("Keep Ads\ngo //Cases\nshow\ntap Prov3Bttn\ntap sevenDaysBttn\nshow\ntap thirthydaysBttn\ntap allTimeBttn\n" +
+            var output = Host.Run("Keep Ads\ngo //Cases\nshow\ntap Prov3Bttn\ntap sevenDaysBttn\ngo //Total\ngo //Cases\nshow\ntap thirthydaysBttn\ntap allTimeBttn\n" +
                 "go //Total\ngo //Cases\ngo //Total\ngo //Cases\ngo //Total\ngo //Cases\ngo //Total\ngo //Cases\n", Data);
             Assert.Contains("Chart: Confirmed +Ve Cases per day in SA", output);
             Assert.Contains("  01/06/2020 = 4500", output);
@@ -74,7 +105,7 @@ namespace MzansiStats.Tests
         [Fact]
         public void DeathsChartUsesTheDeathsTimeline()
         {
-            var output = Host.Run("Keep Ads\ngo //Deathes\nshow\ntap Prov1Bttn\ntap sevenDaysBttn\nshow\n", Data);
+            var output = Host.Run("Keep Ads\ngo //Deathes\nshow\ntap Prov1Bttn\ntap sevenDaysBttn\ngo //Total\ngo //Deathes\nshow\n", Data);
             Assert.Contains("Chart: Daily Confirmed Lives lost in SA", output);
             Assert.Contains("  05/07/2020 = 603", output);
             Assert.Contains("Label DateSpanLabel: 29/06/2020 - 05/07/2020", output.Split("> show").Last());

@@ -110,12 +110,12 @@ namespace MzansiStats.Tests
         }
 
         [Fact]
-        public void CompareNeedsTheSameColumnNamesRowsAndCells()
+        public void CompareFindsNewColumnNamesRowsOrCells()
         {
             var a = Table("date,GP\n01-06-2020,1\n");
-            Assert.False(Compare.DataTables(a, Table("date,WC\n01-06-2020,1\n")));
-            Assert.False(Compare.DataTables(a, Table("date,GP\n01-06-2020,2\n")));
-            Assert.False(Compare.DataTables(a, Table("date,GP\n01-06-2020,1\n02-06-2020,1\n")));
+            Assert.True(Compare.DataTables(a, Table("date,WC\n01-06-2020,1\n")));
+            Assert.True(Compare.DataTables(a, Table("date,GP\n01-06-2020,2\n")));
+            Assert.True(Compare.DataTables(a, Table("date,GP\n01-06-2020,1\n02-06-2020,1\n")));
         }
 
         [Theory]
@@ -128,8 +128,8 @@ namespace MzansiStats.Tests
             CovidRoute.Serve(Folder(5));
             var timeline = Of(name);
 
-            Assert.False(timeline.DownloadNew().Result); // differs from the empty kept table
-            Assert.True(timeline.DownloadNew().Result); // same as the kept table
+            Assert.True(timeline.DownloadNew().Result); // differs from the empty kept table
+            Assert.False(timeline.DownloadNew().Result); // same as the kept table
             Assert.Equal(5, timeline.Stored().Rows.Count);
             Assert.Equal(Timelines.Provinces, timeline.Provinces());
             Assert.Equal(Timelines.Provinces, timeline.GetProvinces());
@@ -140,6 +140,10 @@ namespace MzansiStats.Tests
             Assert.Equal(new Dictionary<DateTime, float> { [June(4)] = 21 * k, [June(5)] = 27 * k }, timeline.DailyLast("GP", 2));
             Assert.Equal(new float[] { 1, 3, 5, 7, 9 }.Select(v => v * 45 * k), timeline.Country().Values);
             Assert.Equal(new Dictionary<DateTime, float> { [June(4)] = 315 * k, [June(5)] = 405 * k }, timeline.CountryLast(2));
+
+            CovidRoute.Serve(Phone.NewFolder()); // online, but the download fails
+            Assert.False(timeline.DownloadNew().Result);
+            Assert.Equal(5, timeline.Stored().Rows.Count);
         }
 
         [Fact]
@@ -153,9 +157,7 @@ namespace MzansiStats.Tests
             Cases.DownloadNew().Wait();
             Assert.Equal(new[] { "WC", "KZN", "GP" }, Cases.Provinces);
 
-            File.Delete(file);
-            Assert.False(Cases.DownloadNew().Result);
-            Assert.Empty(DataStore.LocalCases.Columns); // the failed download's empty table is kept
+            DataStore.LocalCases = new DataTable();
             Assert.Empty(Cases.GetProvinces());
             Assert.Equal(new[] { "WC", "KZN", "GP" }, Cases.Provinces);
         }
@@ -173,6 +175,10 @@ namespace MzansiStats.Tests
             Assert.Equal(0, Deaths.GetData(2020, 6, 4, "WC")); // the total fell
             Assert.Equal(-1, Deaths.GetData(2020, 6, 4, "KZN"));
             Assert.Equal(-1, Deaths.GetData(2020, 6, 3, "GP"));
+            // The first row has no earlier total, so it counts from 0.
+            DataStore.LocalRecovery = DataStore.LocalDeath;
+            Recoveries.GetProvinces();
+            Assert.Equal((10f, 10f), (Deaths.GetData(2020, 6, 1, "GP"), Recoveries.GetData(2020, 6, 1, "GP")));
         }
 
         [Fact]

@@ -5,21 +5,21 @@ namespace MzansiStats.Models
     public static class Compare
     {
         /// <summary>
-        /// True when both tables hold the same column names in the same order and the same rows,
-        /// cell for cell.
+        /// True when table a holds new data: its column names, their order, its rows or any cell
+        /// differ from table b.
         /// </summary>
         public static bool DataTables(DataTable a, DataTable b)
         {
             if (a.Columns.Count != b.Columns.Count || a.Rows.Count != b.Rows.Count)
             {
-                return false;
+                return true;
             }
 
             for (int c = 0; c < a.Columns.Count; c++)
             {
                 if (a.Columns[c].ColumnName != b.Columns[c].ColumnName)
                 {
-                    return false;
+                    return true;
                 }
             }
 
@@ -29,12 +29,12 @@ namespace MzansiStats.Models
                 {
                     if (!Equals(a.Rows[r][c], b.Rows[r][c]))
                     {
-                        return false;
+                        return true;
                     }
                 }
             }
 
-            return true;
+            return false;
         }
     }
 }

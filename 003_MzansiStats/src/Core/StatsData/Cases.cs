@@ -28,8 +28,7 @@ namespace MzansiStats.Core.StatsData
         /// <summary>
         /// Downloads the confirmed-cases timeline and stores it in place of the kept one.
         /// </summary>
-        /// <returns>Compare.DataTables of the download and the kept table: true when they are the
-        /// same; false when they differ or when offline</returns>
+        /// <returns>True if new data downloaded</returns>
         public static Task<bool> DownloadNew()
         {
             // Offline, the stored copy is left untouched and the caller gets false.
@@ -39,10 +38,10 @@ namespace MzansiStats.Core.StatsData
 
                 // Compare before overwriting, otherwise the comparison would see the new table on
                 // both sides.
-                bool newData = Compare.DataTables(dt, LocalStorage.DataStore.LocalCases);
+                bool newData = dt.Rows.Count > 0 && Compare.DataTables(dt, LocalStorage.DataStore.LocalCases);
 
-                // An empty table from a failed download is stored as well.
-                LocalStorage.DataStore.LocalCases = dt;
+                // An empty table from a failed download is not stored, so the kept copy stays.
+                if (dt.Rows.Count > 0) LocalStorage.DataStore.LocalCases = dt;
 
                 GetProvinces();
                 return Task.FromResult(newData);

@@ -41,11 +41,11 @@ namespace MzansiStats.Core.StatsData
 
                 // Compare before overwriting the stored copy, otherwise the comparison would run
                 // against the table just saved.
-                bool newData = Compare.DataTables(dt, LocalStorage.DataStore.LocalDeath);
+                bool newData = dt.Rows.Count > 0 && Compare.DataTables(dt, LocalStorage.DataStore.LocalDeath);
 
-                // The download returns an empty table on any failure, and that empty table is
-                // stored here as well.
-                LocalStorage.DataStore.LocalDeath = dt;
+                // The download returns an empty table on any failure, and that empty table is not
+                // stored, so the kept copy stays.
+                if (dt.Rows.Count > 0) LocalStorage.DataStore.LocalDeath = dt;
 
                 // Refreshes Provinces from the table just stored; the returned list is not needed
                 // here.
@@ -136,10 +136,11 @@ namespace MzansiStats.Core.StatsData
 
             float prevValue = 0;
             DateTime prevDate = dateTime;
+            DateTime firstDate = DateTime.ParseExact(dateTimes[0], "dd-MM-yyyy", CultureInfo.InvariantCulture);
             // Walks back one calendar day at a time until an earlier cell parses to a non-zero
-            // total. Dates not in the table give index -1, which throws, is caught and counts as
-            // 0, so the walk carries on.
-            while (prevValue == 0)
+            // total, or measures against 0 once it reaches the first row. Dates not in the table
+            // give index -1, which throws, is caught and counts as 0, so the walk carries on.
+            while (prevValue == 0 && prevDate > firstDate)
             {
                 prevDate = prevDate.Subtract(new TimeSpan(1, 0, 0, 0));
                 int prevIndex = dateTimes.FindIndex(x => x == string.Format("{0:00}-{1:00}-{2}", prevDate.Day, prevDate.Month, prevDate.Year));

@@ -38,10 +38,10 @@ namespace MzansiStats.Core.StatsData
 
                 // Compare before overwriting, otherwise the comparison would see the new table on
                 // both sides.
-                bool newData = Compare.DataTables(dt, LocalStorage.DataStore.LocalRecovery);
+                bool newData = dt.Rows.Count > 0 && Compare.DataTables(dt, LocalStorage.DataStore.LocalRecovery);
 
-                // An empty table from a failed download is stored as well.
-                LocalStorage.DataStore.LocalRecovery = dt;
+                // An empty table from a failed download is not stored, so the kept copy stays.
+                if (dt.Rows.Count > 0) LocalStorage.DataStore.LocalRecovery = dt;
 
                 GetProvinces();
                 return Task.FromResult(newData);
@@ -122,9 +122,10 @@ namespace MzansiStats.Core.StatsData
 
             float prevValue = 0;
             DateTime prevDate = dateTime;
+            DateTime firstDate = DateTime.ParseExact(dateTimes[0], "dd-MM-yyyy", CultureInfo.InvariantCulture);
             // Steps back one day at a time. A date that is not found or a blank cell counts as 0
-            // and the walk continues.
-            while (prevValue == 0)
+            // and the walk continues, until the first row, before which the total is 0.
+            while (prevValue == 0 && prevDate > firstDate)
             {
                 prevDate = prevDate.Subtract(new TimeSpan(1, 0, 0, 0));
                 int prevIndex = dateTimes.FindIndex(x => x == string.Format("{0:00}-{1:00}-{2}", prevDate.Day, prevDate.Month, prevDate.Year));

@@ -76,9 +76,10 @@ namespace MzansiStats.Views.Pages
             Prov7Bttn.Text = CasesData.Provinces[6];
             Prov8Bttn.Text = CasesData.Provinces[7];
             Prov9Bttn.Text = CasesData.Provinces[8];
-            // Always loads the country's all-time series, whatever location and span were selected
-            // before, while the highlighted buttons and chart title keep their earlier state.
-            GetCases(CasesData.DailyCountryData());
+            // Reloads the series of the location and span selected before, so the chart matches
+            // the highlighted buttons and title. The province handlers work from their sender.
+            if (CurrentSelectedButton == CountryBttn) CountryBttn_Clicked(null, null);
+            else Prov1Bttn_Clicked(CurrentSelectedButton, null);
             UserDiologs.HideLoading();
         }
 
@@ -95,7 +96,7 @@ namespace MzansiStats.Views.Pages
                 // The all-time path needs at least two points: the second-to-last entry is the day
                 // before the latest, so the change shown is day over day.
                 GraphDataset second = datasets[datasets.Count - 2];
-                LatestCasesLabel.Text = latest.Value.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture);
+                LatestCasesLabel.Text = latest.Value.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
                 LatestDateLabel.Text = latest.Date.ToString("dd/MM/yyyy");
                 DateSpanLabel.Text = $"{second.Date:dd/MM/yyyy} - {latest.Date:dd/MM/yyyy}";
 
@@ -129,7 +130,7 @@ namespace MzansiStats.Views.Pages
             // and 30-day views show the change across the whole window rather than day over day.
             GraphDataset first = datasets.First();
 
-            LatestCasesLabel.Text = latest2.Value.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture);
+            LatestCasesLabel.Text = latest2.Value.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
             LatestDateLabel.Text = latest2.Date.ToString("dd/MM/yyyy");
             DateSpanLabel.Text = $"{first.Date:dd/MM/yyyy} - {latest2.Date:dd/MM/yyyy}";
 

@@ -62,7 +62,7 @@ namespace MzansiStats.Views.Pages
         /// Each visit counts toward the interstitial. The ad shows when the count is a multiple of
         /// 4 before the increment, so the ad appears on one visit in four.
         /// </summary>
-        protected override async void OnAppearing()
+        protected override void OnAppearing()
         {
             CrossCore.Current.TrackEvent("Entering Deaths Page");
             if(Common.AdShowCount % 4 == 0)
@@ -88,9 +88,10 @@ namespace MzansiStats.Views.Pages
             Prov7Bttn.Text = StatsData.Deaths.Provinces[6];
             Prov8Bttn.Text = StatsData.Deaths.Provinces[7];
             Prov9Bttn.Text = StatsData.Deaths.Provinces[8];
-            // OnAppearing always reloads the all-time country series, whatever location or span
-            // buttons were highlighted before.
-            await GetDeaths(StatsData.Deaths.DailyCountryData());
+            // OnAppearing reloads the series of the location and span highlighted before. The
+            // province handlers work from their sender.
+            if (CurrentSelectedButton == CountryBttn) CountryBttn_Clicked(null, null);
+            else Prov1Bttn_Clicked(CurrentSelectedButton, null);
             UserDiologs.HideLoading();
         }
 
@@ -137,10 +138,9 @@ namespace MzansiStats.Views.Pages
             {
                 var current = datasets.Last();
                 var previous = datasets[datasets.Count - 2];
-                // The "0,0" format groups thousands with a comma under the invariant culture, so
-                // 30125 shows as "30,125". The format has two digit placeholders, so 5 shows as
-                // "05".
-                LatestCasesLabel.Text = current.Value.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture);
+                // The "#,0" format groups thousands with a comma under the invariant culture, so
+                // 30125 shows as "30,125", and 5 shows as "5".
+                LatestCasesLabel.Text = current.Value.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
                 LatestDateLabel.Text = current.Date.ToString("dd/MM/yyyy");
                 DateSpanLabel.Text = $"{previous.Date:dd/MM/yyyy} - {current.Date:dd/MM/yyyy}";
                 // This is float division. If previous.Value is 0, the result is Infinity, or NaN
@@ -168,7 +168,7 @@ namespace MzansiStats.Views.Pages
                 // In the span views this is the oldest day of the 7- or 30-day window, not the day
                 // before the latest.
                 var previous = datasets.First();
-                LatestCasesLabel.Text = current.Value.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture);
+                LatestCasesLabel.Text = current.Value.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
                 LatestDateLabel.Text = current.Date.ToString("dd/MM/yyyy");
                 DateSpanLabel.Text = $"{previous.Date:dd/MM/yyyy} - {current.Date:dd/MM/yyyy}";
                 var change = (current.Value - previous.Value) / previous.Value;

@@ -57,12 +57,12 @@ namespace MzansiStats.Views.Pages
             // Last() throws on an empty dictionary.
             KeyValuePair<DateTime, float> LatestCase = DailyCases.Last();
 
-            // The invariant culture makes the "0,0" format use commas as group separators whatever
+            // The invariant culture makes the "#,0" format use commas as group separators whatever
             // the device locale.
-            NewCasesLabel.Text = LatestCase.Value.ToString("0,0", CultureInfo.InvariantCulture);
+            NewCasesLabel.Text = LatestCase.Value.ToString("#,0", CultureInfo.InvariantCulture);
             LatestCasesDateLabel.Text = LatestCase.Key.ToString("dd/MM/yyyy");
             // The total is the sum of every daily value, not a stored cumulative figure.
-            AllCasesLabel.Text = DailyCases.Sum(x => x.Value).ToString("0,0", CultureInfo.InvariantCulture);
+            AllCasesLabel.Text = DailyCases.Sum(x => x.Value).ToString("#,0", CultureInfo.InvariantCulture);
 
             //Previous date
             List<DateTime> keys = DailyCases.Keys.ToList();
@@ -91,9 +91,9 @@ namespace MzansiStats.Views.Pages
             Dictionary<DateTime, float> DailyDeaths = StatsData.Deaths.DailyCountryData();
             KeyValuePair<DateTime, float> LatestDeath = DailyDeaths.Last();
 
-            NewDeathsLabel.Text = LatestDeath.Value.ToString("0,0", CultureInfo.InvariantCulture);
+            NewDeathsLabel.Text = LatestDeath.Value.ToString("#,0", CultureInfo.InvariantCulture);
             LatestDeathDateLabel.Text = LatestDeath.Key.ToString("dd/MM/yyyy");
-            AllDeathsLabel.Text = DailyDeaths.Sum(x => x.Value).ToString("0,0", CultureInfo.InvariantCulture);
+            AllDeathsLabel.Text = DailyDeaths.Sum(x => x.Value).ToString("#,0", CultureInfo.InvariantCulture);
 
             //Previous date
             List<DateTime> keys = DailyDeaths.Select(x => x.Key).ToList();
@@ -117,9 +117,9 @@ namespace MzansiStats.Views.Pages
             Dictionary<DateTime, float> DailyRecoveries = StatsData.Recoveries.DailyCountryData();
             KeyValuePair<DateTime, float> LatestRecovery = DailyRecoveries.Last();
 
-            NewRecoveryLabel.Text = LatestRecovery.Value.ToString("0,0", CultureInfo.InvariantCulture);
+            NewRecoveryLabel.Text = LatestRecovery.Value.ToString("#,0", CultureInfo.InvariantCulture);
             LatestRecoveryDateLabel.Text = LatestRecovery.Key.ToString("dd/MM/yyyy");
-            AllRecoveryLabel.Text = DailyRecoveries.Sum(x => x.Value).ToString("0,0", CultureInfo.InvariantCulture);
+            AllRecoveryLabel.Text = DailyRecoveries.Sum(x => x.Value).ToString("#,0", CultureInfo.InvariantCulture);
         }
 
         protected override void OnAppearing()
@@ -143,8 +143,8 @@ namespace MzansiStats.Views.Pages
             bool gotNewRecoveries = await StatsData.Recoveries.DownloadNew();
             bool gotNewDeaths = await StatsData.Deaths.DownloadNew();
 
-            // This branch runs when any one of the three downloads returns false.
-            if (!gotNewCases || !gotNewDeaths || !gotNewRecoveries)
+            // This branch runs when any one of the three downloads brought new data.
+            if (gotNewCases || gotNewDeaths || gotNewRecoveries)
             {
                 UserDiologs.ToastNotification("New information updated", new TimeSpan(0,0,2));
                 
