@@ -29,11 +29,11 @@ namespace SelraDex.Admob
         /// <summary>
         /// Load the Interstitial ad
         /// </summary>
-        public async Task LoadInterstitial(string UdUnitId)
+        public async Task LoadInterstitial(string adUnitId)
         {
             // Stored before the await so the ID is set even while the load is still running.
-            AdController.AndroidInterstitialUnitId = UdUnitId;
-            await InterstitialDroid.Load(UdUnitId);
+            AdController.AndroidInterstitialUnitId = adUnitId;
+            await InterstitialDroid.Load(adUnitId);
         }
 
         /// <summary>
@@ -103,16 +103,16 @@ namespace SelraDex.Admob
             return AppSettings.FullScreenAdsPurchased;
         }
 
-        public void PurchaseAllAds(bool yes)
+        public void PurchaseAllAds(bool purchased)
         {
             // Only writes the stored flag; no store transaction happens here.
-            AppSettings.AllAdsPurchased = yes;
+            AppSettings.AllAdsPurchased = purchased;
 
         }
 
-        public void PurchaseFullScreenAds(bool yes)
+        public void PurchaseFullScreenAds(bool purchased)
         {
-            AppSettings.FullScreenAdsPurchased = yes;
+            AppSettings.FullScreenAdsPurchased = purchased;
         }
 
         /// <summary>

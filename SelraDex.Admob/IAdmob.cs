@@ -8,13 +8,13 @@ namespace SelraDex.Admob
         /// Returns a task of bool; what true means is left to each implementation.
         /// </summary>
         Task<bool> OnStart(long AppUsageCount, string AllAdsRemoveCode,string fullScreenAdsCode);
-        Task LoadInterstitial(string UdUnitId);
+        Task LoadInterstitial(string adUnitId);
         Task ShowIntersrtitial();
         void LoadNativeAdOnStartUp(string RealUnitId);
         bool IsAllAdsPurchase();
         bool IsFullScreenAdsPurchased();
-        void PurchaseAllAds(bool yes);
-        void PurchaseFullScreenAds(bool yes);
+        void PurchaseAllAds(bool purchased);
+        void PurchaseFullScreenAds(bool purchased);
     }
 
 }

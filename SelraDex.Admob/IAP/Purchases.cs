@@ -80,7 +80,7 @@ namespace SelraDex.Admob.IAP
                           
                         StateOfPurchase = PurchasedStatus.Purchased;
                              
-                        var comfirm = await CrossInAppBilling.Current.AcknowledgePurchaseAsync(purchase.PurchaseToken);
+                        await CrossInAppBilling.Current.AcknowledgePurchaseAsync(purchase.PurchaseToken);
                               
                         await UserDiologs.Alert("Purchase Success", "Your purchase was completed successfully. Thank you for showing your support", "Ok");
 

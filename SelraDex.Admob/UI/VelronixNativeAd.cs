@@ -77,7 +77,7 @@ namespace SelraDex.Admob.UI
         /// </summary>
         private void SetPlaceholderContent()
         {
-            Grid multiSearchGrid = new Grid()
+            Grid placeholderGrid = new Grid()
             {
                 VerticalOptions = LayoutOptions.Start,
                 Padding = new Thickness()
@@ -89,7 +89,7 @@ namespace SelraDex.Admob.UI
                 }
             };
             //Content
-            Content = multiSearchGrid;
+            Content = placeholderGrid;
         }
         #endregion
 

@@ -73,7 +73,7 @@ namespace SelraDex.Admob.droid.Ads.Banner
             // empty slot.
             if (!AdController.AllAdsRemoved)
             {
-                Log.Info("SelraDexAdmob", "Requesting banner Ad");
+                Log.Info(AdController.DebugLogTag, "Requesting banner Ad");
 
                 adview?.Destroy();
                 adview = CreateNativeAdControl();
@@ -92,9 +92,7 @@ namespace SelraDex.Admob.droid.Ads.Banner
 
         private AdView CreateNativeAdControl()
         {
-            string adUnitID = "";
-
-            adUnitID = Element.AdUnitId;
+            string adUnitID = Element.AdUnitId;
 
 
             // Each request gets its own listener, so handlers from earlier AdViews stay attached
@@ -129,9 +127,9 @@ namespace SelraDex.Admob.droid.Ads.Banner
             }
 
 
-            AdRequest.Builder admob = new AdRequest.Builder();
+            AdRequest.Builder adRequestBuilder = new AdRequest.Builder();
 
-            adview.LoadAd(admob.Build());
+            adview.LoadAd(adRequestBuilder.Build());
 
 
             return adview;
@@ -160,7 +158,7 @@ namespace SelraDex.Admob.droid.Ads.Banner
         private void BannerListener_Adloaded(object sender, System.EventArgs e)
         {
 
-            Log.Info("SelraDexAdmob", "Banner Ad successfully loaded");
+            Log.Info(AdController.DebugLogTag, "Banner Ad successfully loaded");
         }
 
         private void BannerListener_AdFailedLoad(object sender, System.EventArgs e)
@@ -170,7 +168,7 @@ namespace SelraDex.Admob.droid.Ads.Banner
             LoadAdError error = (LoadAdError)sender;
             var msg = error.Message;
 
-            Log.Info("SelraDexAdmob", $"Banner Ad failed load, Message = {msg}");
+            Log.Info(AdController.DebugLogTag, $"Banner Ad failed load, Message = {msg}");
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace SelraDex.Admob.droid.Ads.Interstitial
                 Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                 {
 
-                    Android.Util.Log.Info("SelraDexAdmob", "Interstitial ad: Attempting to load");
+                    Android.Util.Log.Info(AdController.DebugLogTag, "Interstitial ad: Attempting to load");
 
                     var adRequest = new AdRequest.Builder().Build();
                      
@@ -114,7 +114,7 @@ namespace SelraDex.Admob.droid.Ads.Interstitial
         private static void MyAdLoadCallback_OnLoaded(object sender, EventArgs e)
         {
 
-            Android.Util.Log.Info("SelraDexAdmob", "Interstitial ad has been loaded");
+            Android.Util.Log.Info(AdController.DebugLogTag, "Interstitial ad has been loaded");
             interstitialAd = ((MyEventArgs)e).interstitialAd;
 
             Adloaded = true;
@@ -124,7 +124,7 @@ namespace SelraDex.Admob.droid.Ads.Interstitial
         private static void MyAdLoadCallback_OnFailedLoad(object sender, EventArgs e)
         {
            
-            Android.Util.Log.Info("SelraDexAdmob", "Interstitial ad failed to load: error = " + ((MyEventArgs)e).TheLoadError.Message);
+            Android.Util.Log.Info(AdController.DebugLogTag, "Interstitial ad failed to load: error = " + ((MyEventArgs)e).TheLoadError.Message);
             Adloaded = false;
 
             // Only one timed retry per cycle. Further failures wait for a resume or for the next
@@ -139,14 +139,14 @@ namespace SelraDex.Admob.droid.Ads.Interstitial
 
         private static void MyFullScreenContentCallbacks_fullScreenAdShowed(object sender, EventArgs e)
         {
-            Android.Util.Log.Info("SelraDexAdmob", "Interstitial ad is shown on screen");
+            Android.Util.Log.Info(AdController.DebugLogTag, "Interstitial ad is shown on screen");
 
         }
 
         private static void MyFullScreenContentCallbacks_fullScreenFailedToShow(object sender, EventArgs e)
         {
 
-            Android.Util.Log.Info("SelraDexAdmob", "Interstitial ad failed to show");
+            Android.Util.Log.Info(AdController.DebugLogTag, "Interstitial ad failed to show");
             Adloaded = false;
             // The ad cannot be shown again, so the next one is fetched at once.
             Load(AdController.AndroidInterstitialUnitId);
@@ -160,7 +160,7 @@ namespace SelraDex.Admob.droid.Ads.Interstitial
 
         private static void MyFullScreenContentCallbacks_fullScreenDissmissed(object sender, EventArgs e)
         {
-            Android.Util.Log.Info("SelraDexAdmob", "Interstitial ad dissmissed");
+            Android.Util.Log.Info(AdController.DebugLogTag, "Interstitial ad dissmissed");
 
             Adloaded = false;
             // A dismissed ad cannot be shown again, so the next one is fetched at once.
@@ -197,15 +197,15 @@ namespace SelraDex.Admob.droid.Ads.Interstitial
                 }
                 catch (System.Exception e)
                 {
-                    Android.Util.Log.Info("SelraDexAdmob", "Interstitial ad: error occured while showing");
-                    Android.Util.Log.Info("SelraDexAdmob", e.Message);
+                    Android.Util.Log.Info(AdController.DebugLogTag, "Interstitial ad: error occured while showing");
+                    Android.Util.Log.Info(AdController.DebugLogTag, e.Message);
                     displayTask.TrySetResult(true);
                 }
 
             }
             else
             {
-                Android.Util.Log.Info("SelraDexAdmob", "Interstitial ad not laoded/ is null");
+                Android.Util.Log.Info(AdController.DebugLogTag, "Interstitial ad not laoded/ is null");
                 displayTask.TrySetResult(true);
             }
 

@@ -27,10 +27,10 @@ namespace SelraDex.Admob.droid.Ads.Interstitial
         public override void OnAdFailedToLoad(LoadAdError p0)
         {
             base.OnAdFailedToLoad(p0);
-            var x = new MyEventArgs();
-            x.TheLoadError = p0;
+            var eventArgs = new MyEventArgs();
+            eventArgs.TheLoadError = p0;
 
-            OnFailedLoad?.Invoke(this, x);
+            OnFailedLoad?.Invoke(this, eventArgs);
         }
 
         
@@ -59,21 +59,21 @@ namespace SelraDex.Admob.droid.Ads.Interstitial
                                     AdRequest adRequest,
                       AdLoadCallback callback)
         {
-            var classRef = JNIEnv.GetObjectClass(adRequest.Handle); //adRequest.getClass()
+            var adRequestClass = JNIEnv.GetObjectClass(adRequest.Handle); //adRequest.getClass()
 
-            var m = JNIEnv.GetMethodID(classRef, "zzds", "()Lcom/google/android/gms/internal/ads/zzzk;"); //return the zzzk object that contains data from adrequest
+            var getRequestData = JNIEnv.GetMethodID(adRequestClass, "zzds", "()Lcom/google/android/gms/internal/ads/zzzk;"); //return the zzzk object that contains data from adrequest
             // The returned local reference is taken over here, so the JNI handle is released with
             // the wrapper.
-            var object1 = Java.Lang.Object.GetObject<Java.Lang.Object>(JNIEnv.CallObjectMethod(adRequest.Handle, m), JniHandleOwnership.TransferLocalRef); //convert above zzzk jniobject to actual object
+            var requestData = Java.Lang.Object.GetObject<Java.Lang.Object>(JNIEnv.CallObjectMethod(adRequest.Handle, getRequestData), JniHandleOwnership.TransferLocalRef); //convert above zzzk jniobject to actual object
 
-            var localClassRef1 = JNIEnv.FindClass("com/google/android/gms/internal/ads/zzakj"); //Get refernce for zzakj
-            var m1 = JNIEnv.GetMethodID(localClassRef1, "<init>", "(Landroid/content/Context;Ljava/lang/String;)V");//Constructor for zzakj
-            var object2 = JNIEnv.NewObject(localClassRef1, m1,
+            var loaderClass = JNIEnv.FindClass("com/google/android/gms/internal/ads/zzakj"); //Get refernce for zzakj
+            var loaderConstructor = JNIEnv.GetMethodID(loaderClass, "<init>", "(Landroid/content/Context;Ljava/lang/String;)V");//Constructor for zzakj
+            var loader = JNIEnv.NewObject(loaderClass, loaderConstructor,
                                                     new JValue(context), new JValue(new Java.Lang.String(AdUnit))); //create adloader instance
 
-            var m2 = JNIEnv.GetMethodID(localClassRef1, "zza", "(Lcom/google/android/gms/internal/ads/zzzk;Lcom/google/android/gms/ads/AdLoadCallback;)V"); //method to call load request
+            var loadMethod = JNIEnv.GetMethodID(loaderClass, "zza", "(Lcom/google/android/gms/internal/ads/zzzk;Lcom/google/android/gms/ads/AdLoadCallback;)V"); //method to call load request
 
-            JNIEnv.CallVoidMethod(object2, m2, new JValue(object1), new JValue(callback)); //call it
+            JNIEnv.CallVoidMethod(loader, loadMethod, new JValue(requestData), new JValue(callback)); //call it
 
 
         }

@@ -117,7 +117,7 @@ namespace SelraDex.Admob.droid.Ads.Native
                 {
                     try
                     {
-                        Android.Util.Log.Debug("SelraDexAdmob", "native ad has been loaded");
+                        Android.Util.Log.Debug(AdController.DebugLogTag, "native ad has been loaded");
                         MyNativeAd?.Destroy();
                         MyNativeAd = ad;
                         // Set before raising the event, because renderers read IsLoaded in Show
@@ -135,7 +135,7 @@ namespace SelraDex.Admob.droid.Ads.Native
                     // No retry is scheduled here. The next LoadAd call comes from a renderer's
                     // Show or a visibility change.
                     _isLoaded = false;
-                    Android.Util.Log.Debug("SelraDexAdmob", "native failed to load, message = " + error.Message);
+                    Android.Util.Log.Debug(AdController.DebugLogTag, "native failed to load, message = " + error.Message);
 
                 };
                 TheListener.OnImpression += (s, e) =>

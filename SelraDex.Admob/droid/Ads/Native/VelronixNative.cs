@@ -37,13 +37,13 @@ namespace SelraDex.Admob.droid.Ads.Native
 
         public VelronixNativeDroid(Context context) : base(context)
         {
-            AdController.AppPauseStateChanged += App_AppPauseStateChanged;
+            AdController.AppPauseStateChanged += AdController_AppPauseStateChanged;
 
-            VelronixNativeAd.UpdateNativeAdView += MyNativeAd_UpdateNativeAdView;
+            VelronixNativeAd.UpdateNativeAdView += VelronixNativeAd_UpdateNativeAdView;
 
-            VelronixNativeAd.AppearingStatusChanged += MyNativeAd_AppearingStatusChanged;
+            VelronixNativeAd.AppearingStatusChanged += VelronixNativeAd_AppearingStatusChanged;
 
-            NativeAdLoaderDroid.ReloadTimerAdDelivered += NativeAdManagerDroid_ReloadTimerAdDelivered;
+            NativeAdLoaderDroid.ReloadTimerAdDelivered += NativeAdLoaderDroid_ReloadTimerAdDelivered;
         }
 
             
@@ -52,7 +52,7 @@ namespace SelraDex.Admob.droid.Ads.Native
         /// On disappearing, a load is requested. When an ad is already held, LoadAd returns early,
         /// so this only fills an empty slot.
         /// </summary>
-        private void MyNativeAd_AppearingStatusChanged(object sender, bool appearing)
+        private void VelronixNativeAd_AppearingStatusChanged(object sender, bool appearing)
         {
             if (appearing)
             {
@@ -70,7 +70,7 @@ namespace SelraDex.Admob.droid.Ads.Native
         /// <summary>
         /// Resuming asks for an ad, because pausing may have left none loaded.
         /// </summary>
-        private void App_AppPauseStateChanged(object sender, bool e)
+        private void AdController_AppPauseStateChanged(object sender, bool e)
         {
             if (e)  //that is if the app paused
                 NativeAdLoaderDroid.ReleaseResources();
@@ -80,7 +80,7 @@ namespace SelraDex.Admob.droid.Ads.Native
 
         }
 
-        private void MyNativeAd_UpdateNativeAdView(object sender, EventArgs e)
+        private void VelronixNativeAd_UpdateNativeAdView(object sender, EventArgs e)
         {
             Show();
         }
@@ -114,11 +114,11 @@ namespace SelraDex.Admob.droid.Ads.Native
                     PopulateNativeAdview(_nativeAd, view);
 
                     SetNativeControl(view);
-                    Log.Debug("SelraDexAdmob", "NativeAd shown");
+                    Log.Debug(AdController.DebugLogTag, "NativeAd shown");
                 }
                 catch (Exception ex)
                 {
-                    Log.Debug("SelraDexAdmob", "NativeAd failed to show: " + ex.Message);
+                    Log.Debug(AdController.DebugLogTag, "NativeAd failed to show: " + ex.Message);
                 }
             }
             else
@@ -128,7 +128,7 @@ namespace SelraDex.Admob.droid.Ads.Native
             }
         }
 
-        private void NativeAdManagerDroid_ReloadTimerAdDelivered(object sender, EventArgs e)
+        private void NativeAdLoaderDroid_ReloadTimerAdDelivered(object sender, EventArgs e)
         {
             Show();
         }
@@ -163,13 +163,13 @@ namespace SelraDex.Admob.droid.Ads.Native
             // The headline is not null-checked. The layout must contain the headline id, otherwise
             // the cast result is null and Show swallows the exception.
             headlineView.Text = nativeAd.Headline;
-            headlineView.SetTextColor(Xamarin.Forms.Platform.Android.ColorExtensions.ToAndroid(Element.MyTextColor));
+            headlineView.SetTextColor(Element.MyTextColor.ToAndroid());
 
             var mediaView = adView.MediaView;
-            mediaView.SetBackgroundColor(Xamarin.Forms.Platform.Android.ColorExtensions.ToAndroid(Element.MyBackgroundColor));
+            mediaView.SetBackgroundColor(Element.MyBackgroundColor.ToAndroid());
             mediaView.SetOnHierarchyChangeListener(new MyHierarchyChangeListener());
 
-            adView.SetBackgroundColor(Xamarin.Forms.Platform.Android.ColorExtensions.ToAndroid(Element.MyBackgroundColor));
+            adView.SetBackgroundColor(Element.MyBackgroundColor.ToAndroid());
 
             //These assets aren't guaranteed to be in every UnifiedNativeAd, so it's important to
             // check before trying to display them.
@@ -182,7 +182,7 @@ namespace SelraDex.Admob.droid.Ads.Native
                 adView.BodyView.Visibility = Android.Views.ViewStates.Visible;
                 var bodyView = (TextView)adView.BodyView;
                 bodyView.Text = nativeAd.Body;
-                bodyView.SetTextColor(Xamarin.Forms.Platform.Android.ColorExtensions.ToAndroid(Element.MyTextColor));
+                bodyView.SetTextColor(Element.MyTextColor.ToAndroid());
             }
 
             if (nativeAd.CallToAction == null)
@@ -196,8 +196,8 @@ namespace SelraDex.Admob.droid.Ads.Native
                 callToAction.Text = nativeAd.CallToAction;
                 // These colours come from app-level resources under fixed keys. A missing key
                 // throws, and the exception is caught in Show.
-                callToAction.SetTextColor(Xamarin.Forms.Platform.Android.ColorExtensions.ToAndroid((Color)Xamarin.Forms.Application.Current.Resources["SelectedColorKey"]));
-                callToAction.SetBackgroundColor(Xamarin.Forms.Platform.Android.ColorExtensions.ToAndroid((Color)Xamarin.Forms.Application.Current.Resources["UnselectedColorKey"]));
+                callToAction.SetTextColor(((Color)Xamarin.Forms.Application.Current.Resources["SelectedColorKey"]).ToAndroid());
+                callToAction.SetBackgroundColor(((Color)Xamarin.Forms.Application.Current.Resources["UnselectedColorKey"]).ToAndroid());
             }
 
 
@@ -221,7 +221,7 @@ namespace SelraDex.Admob.droid.Ads.Native
                 adView.PriceView.Visibility = Android.Views.ViewStates.Visible;
                 var priceView = (TextView)adView.PriceView;
                 priceView.Text = nativeAd.Price;
-                priceView.SetTextColor(Xamarin.Forms.Platform.Android.ColorExtensions.ToAndroid(Element.MyTextColor));
+                priceView.SetTextColor(Element.MyTextColor.ToAndroid());
             }
 
             if (nativeAd.Store == null)
@@ -233,7 +233,7 @@ namespace SelraDex.Admob.droid.Ads.Native
                 adView.StoreView.Visibility = Android.Views.ViewStates.Visible;
                 var storeView = (TextView)adView.StoreView;
                 storeView.Text = nativeAd.Store;
-                storeView.SetTextColor(Xamarin.Forms.Platform.Android.ColorExtensions.ToAndroid(Element.MyTextColor));
+                storeView.SetTextColor(Element.MyTextColor.ToAndroid());
             }
 
             if (nativeAd.StarRating == null)
@@ -243,7 +243,7 @@ namespace SelraDex.Admob.droid.Ads.Native
             else
             {
                
-                ((RatingBar)adView.StarRatingView).Rating = ((Java.Lang.Number)nativeAd.StarRating).FloatValue();
+                ((RatingBar)adView.StarRatingView).Rating = nativeAd.StarRating.FloatValue();
                 adView.StarRatingView.Visibility = Android.Views.ViewStates.Visible;
             }
 
@@ -256,7 +256,7 @@ namespace SelraDex.Admob.droid.Ads.Native
                 adView.AdvertiserView.Visibility = Android.Views.ViewStates.Visible;
                 var advView = (TextView)adView.AdvertiserView;
                 advView.Text = nativeAd.Advertiser;
-                advView.SetTextColor(Xamarin.Forms.Platform.Android.ColorExtensions.ToAndroid(Element.MyTextColor));
+                advView.SetTextColor(Element.MyTextColor.ToAndroid());
             }
 
             // Must come last, so that the SDK registers the asset views assigned above for click
@@ -281,17 +281,17 @@ namespace SelraDex.Admob.droid.Ads.Native
 
         private void TheListener_AdClosed(object sender, EventArgs e)
         {
-            Log.Debug("SelraDexAdmob", "Native ad has been closed");
+            Log.Debug(AdController.DebugLogTag, "Native ad has been closed");
         }
 
         protected override void Dispose(bool disposing)
         {
             if (disposing)
             {
-                AdController.AppPauseStateChanged -= App_AppPauseStateChanged;
-                VelronixNativeAd.UpdateNativeAdView -= MyNativeAd_UpdateNativeAdView;
-                VelronixNativeAd.AppearingStatusChanged -= MyNativeAd_AppearingStatusChanged;
-                NativeAdLoaderDroid.ReloadTimerAdDelivered -= NativeAdManagerDroid_ReloadTimerAdDelivered;
+                AdController.AppPauseStateChanged -= AdController_AppPauseStateChanged;
+                VelronixNativeAd.UpdateNativeAdView -= VelronixNativeAd_UpdateNativeAdView;
+                VelronixNativeAd.AppearingStatusChanged -= VelronixNativeAd_AppearingStatusChanged;
+                NativeAdLoaderDroid.ReloadTimerAdDelivered -= NativeAdLoaderDroid_ReloadTimerAdDelivered;
             }
             base.Dispose(disposing);
         }
