@@ -27,8 +27,7 @@ namespace SelraDex.Admob.Helper
             set
             {
                 // A null value is stored as the JSON text null and reads back as an empty list.
-                var serializeList = JsonSerialize.Serialize(value);
-                Preferences.Set("SavedList", serializeList);
+                Preferences.Set("SavedList", JsonSerialize.Serialize(value));
             }
         }
         public static void DeleteSavedList() => Preferences.Remove("SavedList");

@@ -24,8 +24,7 @@ namespace SelraDex.Admob.IAP
                 return new List<InAppBillingPurchase>();
             } set
             {
-                var PendingTransactions = JsonSerialize.Serialize(value);
-                 Preferences.Set("PendingTransactions", PendingTransactions);
+                Preferences.Set("PendingTransactions", JsonSerialize.Serialize(value));
             }
         }
 

@@ -31,9 +31,7 @@ namespace MzansiStats.Core.IAP
             }
             set
             {
-                var stringValue = JsonSerialize.Serialize<List<InAppBillingPurchase>>(value);
-
-                Preferences.Set("PendingTransactions", stringValue);
+                Preferences.Set("PendingTransactions", JsonSerialize.Serialize<List<InAppBillingPurchase>>(value));
             }
         }
 

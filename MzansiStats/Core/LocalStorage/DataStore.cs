@@ -24,8 +24,7 @@ namespace MzansiStats.Core.LocalStorage
             {
                 // The whole table is stored as a single preference string, replacing the previous
                 // value.
-                string objDump = JsonSerialize.Serialize(value);
-                Preferences.Set("LocalCases", objDump);
+                Preferences.Set("LocalCases", JsonSerialize.Serialize(value));
             }
         }
 
@@ -40,8 +39,7 @@ namespace MzansiStats.Core.LocalStorage
             }
             set
             {
-                string objDump = JsonSerialize.Serialize(value);
-                Preferences.Set("LocalDeath", objDump);
+                Preferences.Set("LocalDeath", JsonSerialize.Serialize(value));
             }
         }
 
@@ -56,8 +54,7 @@ namespace MzansiStats.Core.LocalStorage
             }
             set
             {
-                string objDump = JsonSerialize.Serialize(value);
-                Preferences.Set("LocalRecovery", objDump);
+                Preferences.Set("LocalRecovery", JsonSerialize.Serialize(value));
             }
         }
     }

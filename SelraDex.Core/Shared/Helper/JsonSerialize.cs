@@ -30,8 +30,7 @@ namespace SelraDex.Core.Shared.Helper
             {
                 // The whole list is rewritten as one JSON string under the key "SavedList";
                 // assigning null stores the text null, which reads back as an empty list.
-                var sr = JsonSerialize.Serialize(value);
-                Preferences.Set(nameof(SavedList), sr);
+                Preferences.Set(nameof(SavedList), JsonSerialize.Serialize(value));
 
             }
         }

@@ -19,15 +19,13 @@ namespace SelraDex.Core.Shared.IAP
             {
                 if (Preferences.ContainsKey(nameof(PendingTransactions)))
                 {
-                    var t = JsonSerialize.Deserialize<List<Purchase>>(Preferences.Get(nameof(PendingTransactions), ""));
-                    return t ?? new List<Purchase>();
+                    return JsonSerialize.Deserialize<List<Purchase>>(Preferences.Get(nameof(PendingTransactions), "")) ?? new List<Purchase>();
                 }
                 else return new List<Purchase>();
             }
             set
             {
-                string vs = JsonSerialize.Serialize(value);
-                Preferences.Set("PendingTransactions", vs);
+                Preferences.Set("PendingTransactions", JsonSerialize.Serialize(value));
             }
         }
 
