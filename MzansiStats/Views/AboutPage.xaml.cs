@@ -16,7 +16,7 @@ namespace MzansiStats.Views
         {
             // The download is started and not awaited, so the page does not wait for it or see its
             // errors.
-            MzansiStats.Core.Server.CovidData.Download("https://raw.githubusercontent.com/dsfsi/covid19za/master/data/covid19za_provincial_cumulative_timeline_confirmed.csv");
+            MzansiStats.Core.Server.CovidData.Download(MzansiStats.Core.Server.CovidData.Prov_cum_conf_cases);
           
         }
         

@@ -37,7 +37,7 @@ namespace MzansiStats.Core.StatsData
             // toast.
             if (Device.IsNetworkConnected())
             {
-                DataTable dt = Server.CovidData.Download("https://raw.githubusercontent.com/dsfsi/covid19za/master/data/covid19za_provincial_cumulative_timeline_deaths.csv");
+                DataTable dt = Server.CovidData.Download(Server.CovidData.Prov_cum_conf_death);
 
                 // Compare before overwriting the stored copy, otherwise the comparison would run
                 // against the table just saved.
@@ -68,11 +68,11 @@ namespace MzansiStats.Core.StatsData
         {
             List<string> provinces = new List<string>();
 
-            foreach (string univName in LocalStorage.DataStore.LocalDeath.Columns.Cast<DataColumn>().Select(x => x.ColumnName).ToList())
+            foreach (string columnName in LocalStorage.DataStore.LocalDeath.Columns.Cast<DataColumn>().Select(x => x.ColumnName).ToList())
             {
-                if (univName.Length < 4)
+                if (columnName.Length < 4)
                 {
-                    provinces.Add(univName);
+                    provinces.Add(columnName);
                 }
             }
 
@@ -202,14 +202,14 @@ namespace MzansiStats.Core.StatsData
 
                 // Example: totals 10, 12, 11, 15 give 10, 2, 0, 4. After a drop, the next day is
                 // measured from the lower total.
-                float val = value - previousValue;
+                float increase = value - previousValue;
 
-                if (val < 0)
+                if (increase < 0)
                 {
-                    val = 0;
+                    increase = 0;
                 }
 
-                dailyData.Add(dateTimes[x], val);
+                dailyData.Add(dateTimes[x], increase);
 
                 previousValue = value;
             }
@@ -283,14 +283,14 @@ namespace MzansiStats.Core.StatsData
 
 
 
-                float val = value - previousValue;
+                float increase = value - previousValue;
 
-                if (val < 0)
+                if (increase < 0)
                 {
-                    val = 0;
+                    increase = 0;
                 }
 
-                dailyData.Add(wantedDayTimes[x], val);
+                dailyData.Add(wantedDayTimes[x], increase);
 
                 previousValue = value;
             }

@@ -34,7 +34,7 @@ namespace MzansiStats.Core.StatsData
             // Offline, the stored copy is left untouched and the caller gets false.
             if (Device.IsNetworkConnected())
             {
-                DataTable dt = Server.CovidData.Download("https://raw.githubusercontent.com/dsfsi/covid19za/master/data/covid19za_provincial_cumulative_timeline_recoveries.csv");
+                DataTable dt = Server.CovidData.Download(Server.CovidData.Prov_cum_conf_recovery);
 
                 // Compare before overwriting, otherwise the comparison would see the new table on
                 // both sides.
@@ -60,11 +60,11 @@ namespace MzansiStats.Core.StatsData
         {
             List<string> provinces = new List<string>();
 
-            foreach (string univName in LocalStorage.DataStore.LocalRecovery.Columns.Cast<DataColumn>().Select(x => x.ColumnName).ToList())
+            foreach (string columnName in LocalStorage.DataStore.LocalRecovery.Columns.Cast<DataColumn>().Select(x => x.ColumnName).ToList())
             {
-                if (univName.Length < 4)
+                if (columnName.Length < 4)
                 {
-                    provinces.Add(univName);
+                    provinces.Add(columnName);
                 }
             }
 
@@ -184,14 +184,14 @@ namespace MzansiStats.Core.StatsData
                 }
 
 
-                float val = value - previousValue;
+                float increase = value - previousValue;
 
-                if (val < 0)
+                if (increase < 0)
                 {
-                    val = 0;
+                    increase = 0;
                 }
 
-                dailyData.Add(dateTimes[x], val);
+                dailyData.Add(dateTimes[x], increase);
 
                 previousValue = value;
             }
@@ -258,14 +258,14 @@ namespace MzansiStats.Core.StatsData
                 }
 
 
-                float val = value - previousValue;
+                float increase = value - previousValue;
 
-                if (val < 0)
+                if (increase < 0)
                 {
-                    val = 0;
+                    increase = 0;
                 }
 
-                dailyData.Add(wantedDayTimes[x], val);
+                dailyData.Add(wantedDayTimes[x], increase);
 
                 previousValue = value;
             }

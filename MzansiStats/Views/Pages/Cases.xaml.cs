@@ -125,29 +125,29 @@ namespace MzansiStats.Views.Pages
 
             // Is a span of dates
 
-            GraphDataset latest2 = datasets.Last();
+            GraphDataset last = datasets.Last();
             // In span mode the change runs from the first point of the span to the last, so the 7-
             // and 30-day views show the change across the whole window rather than day over day.
             GraphDataset first = datasets.First();
 
-            LatestCasesLabel.Text = latest2.Value.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
-            LatestDateLabel.Text = latest2.Date.ToString("dd/MM/yyyy");
-            DateSpanLabel.Text = $"{first.Date:dd/MM/yyyy} - {latest2.Date:dd/MM/yyyy}";
+            LatestCasesLabel.Text = last.Value.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
+            LatestDateLabel.Text = last.Date.ToString("dd/MM/yyyy");
+            DateSpanLabel.Text = $"{first.Date:dd/MM/yyyy} - {last.Date:dd/MM/yyyy}";
 
             // Get the change
 
-            float result2 = (latest2.Value - first.Value) / (first.Value);
-            result2 *= 100;
+            float change = (last.Value - first.Value) / (first.Value);
+            change *= 100;
 
-            if (result2 > 0)
+            if (change > 0)
             {
-                ChangeLabel.Text = $"+{Math.Round(result2, 1)} % increase";
+                ChangeLabel.Text = $"+{Math.Round(change, 1)} % increase";
                 ChangeLabel.TextColor = Color.FromHex(Application.Current.Resources["ErrorColor"].ToString());
                 return;
             }
 
 
-            ChangeLabel.Text = $"{Math.Round(result2, 1)} % decrease";
+            ChangeLabel.Text = $"{Math.Round(change, 1)} % decrease";
             ChangeLabel.TextColor = Color.FromHex(Application.Current.Resources["InteractiveColor"].ToString());
         }
 

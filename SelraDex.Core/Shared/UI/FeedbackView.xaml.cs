@@ -20,7 +20,7 @@ namespace SelraDex.Core.Shared.UI
         /// <summary>
         /// Last box the user checked; read when the comment changes and cleared after a send.
         /// </summary>
-        CheckBox checkBoxcopy;
+        CheckBox lastCheckedBox;
         public FeedbackView()
         {
             InitializeComponent();
@@ -37,7 +37,7 @@ namespace SelraDex.Core.Shared.UI
                 // Category comes from the label text, so each row must keep the CheckBox at child
                 // 0 and its Label at child 1 of the same Grid.
                 feedback.MessageType = ((Label)((Grid)((CheckBox)sender).Parent).Children[1]).Text;
-                checkBoxcopy = ((CheckBox)sender);
+                lastCheckedBox = ((CheckBox)sender);
                 if (EntryComment.Text != null && EntryComment.Text.Length > 0)
                 {
                     SendButton.IsVisible = true;
@@ -69,7 +69,7 @@ namespace SelraDex.Core.Shared.UI
             if (EntryComment.Text.Length > 0)
             {
                 EntryContactUs.IsVisible = true;
-                if (checkBoxcopy != null && checkBoxcopy.IsChecked)
+                if (lastCheckedBox != null && lastCheckedBox.IsChecked)
                 {
                     SendButton.IsVisible = true;
                 }
@@ -99,23 +99,23 @@ namespace SelraDex.Core.Shared.UI
                 feedback.AppVersion = Device.AppVersion;
                 feedback.OSVersion = DeviceInfo.Version.ToString();
                 feedback.DeviceInfo = DeviceInfo.Manufacturer + " " + DeviceInfo.Model.ToString() + " " + DeviceInfo.Platform.ToString();
-                bool ans = false;
+                bool sent = false;
                 string output = await Connect.AddDocumentToCollectionAutoId(AppInstance.FeedbackDatabaseName, feedback);
                 // An empty or null id from the store is treated as a failed send.
                 if (output == null || output =="")
                 {
-                    ans = false;
+                    sent = false;
                 }
                 else
                 {
-                    ans = true;
+                    sent = true;
                 }
-                if (ans)
+                if (sent)
                 {
                     UserDiologs.ToastNotification("Message Sent Successfully", new TimeSpan(0, 0, 0, 3));
                     // Unchecking raises CheckboxChecked, which hides Send and shows the other rows
                     // again.
-                    checkBoxcopy.IsChecked = false;
+                    lastCheckedBox.IsChecked = false;
                     EntryComment.Text = "";
                     EntryContactUs.Text = "";
                     EntryContactUs.IsVisible = false;
